@@ -1,0 +1,6 @@
+namespace com.obvolor.qpauth.view
+{
+	public class UserRegForm : BaseForm
+	{
+	}
+}
