@@ -31,6 +31,8 @@ namespace QPAuth.Tests
                 Assert.Equal("COP-A01", root.Nodes[0].Nodes[0].Text);
                 Assert.Empty(root.Nodes[1].Nodes);
                 Assert.Equal(2, Ui.Find<ListView>(form, "m_lvEmsList").Items.Count);
+                Ui.Toolbar(form, "系统退出");
+                Assert.False(form.Visible);
             }
         }
 

@@ -26,9 +26,25 @@ namespace com.obvolor.qpauth.dao
 			this.Update(schema);
 		}
 
+		/// <summary>
+		/// 手册信息填入 ds 的 corpIcInfo 表：逐列逐行添加，使已绑定该表的控件（Mono 的 DataGrid）得到通知
+		/// </summary>
 		public DataSet QryForCorpIcInfo(DataSet ds)
 		{
-			return this.Query(ds, "corpIcInfo", "SELECT * FROM CorpIcInfo", "");
+			DataTable filled = this.Query(new DataSet(), "corpIcInfo", "SELECT * FROM CorpIcInfo", "").Tables[0];
+			DataTable table = ds.Tables.Contains("corpIcInfo") ? ds.Tables["corpIcInfo"] : ds.Tables.Add("corpIcInfo");
+			foreach (DataColumn column in filled.Columns)
+			{
+				if (!table.Columns.Contains(column.ColumnName))
+				{
+					table.Columns.Add(column.ColumnName, column.DataType);
+				}
+			}
+			foreach (DataRow row in filled.Rows)
+			{
+				table.ImportRow(row);
+			}
+			return ds;
 		}
 
 		public DataSet QryForCorpIcInfo()
