@@ -86,7 +86,7 @@ namespace QPAuth.Tests
 
         /// <summary>
         /// Runs action while a timer answers what it opens: each message box is recorded in Messages and closed
-        /// with answer; any other new window is handed to onDialog, once.
+        /// with answer; any other new window is handed to onDialog, once, outside the timer's tick.
         /// </summary>
         public void Answering(Action action, DialogResult answer = DialogResult.OK, Action<Form> onDialog = null)
         {
@@ -114,7 +114,8 @@ namespace QPAuth.Tests
                     }
                     else if (onDialog != null)
                     {
-                        onDialog(form);
+                        Form dialog = form;
+                        form.BeginInvoke((MethodInvoker)delegate { onDialog(dialog); });
                     }
                 }
             };

@@ -546,7 +546,6 @@ namespace com.obvolor.qpauth.view
 				row["SYNONYM_CODE"] = GlbVarible.TRADE_CODE;
 				row["GRANT_TYPE"] = "1";
 				this.corpIcInfo.Rows.Add(row);
-				this.dataGrid1.CurrentRowIndex = 0;
 				return;
 			}
 			DataRow cur_row = this.dataSet1.Tables["corpIcInfo"].Rows[0];
