@@ -44,7 +44,7 @@ namespace QPAuth.Tests
             }
         }
 
-        private static void ChooseManual(Form form, int index)
+        internal static void ChooseManual(Form form, int index)
         {
             ListView list = Ui.Find<ListView>(form, "m_lvEmsList");
             form.Activate();
@@ -52,13 +52,6 @@ namespace QPAuth.Tests
             list.Items[index].Focused = true;
             list.Items[index].Selected = true;
             Application.DoEvents();
-        }
-
-        private static string[] Items(ListBox box)
-        {
-            string[] items = new string[box.Items.Count];
-            box.Items.CopyTo(items, 0);
-            return items;
         }
 
         [Fact]
@@ -79,19 +72,19 @@ namespace QPAuth.Tests
 
                 ChooseManual(form, 0);
                 ListBox toAssign = Ui.Find<ListBox>(form, "lbxToAssign"), assigned = Ui.Find<ListBox>(form, "lbxAssigned");
-                Assert.Equal(new[] { "8930000022222" }, Items(toAssign));
-                Assert.Equal(new[] { "8930000011111" }, Items(assigned));
+                Assert.Equal(new[] { "8930000022222" }, Ui.Items(toAssign));
+                Assert.Equal(new[] { "8930000011111" }, Ui.Items(assigned));
 
                 assigned.SelectedIndex = 0;
                 Ui.Find<Button>(form, "btnCancelOne").PerformClick();
-                Assert.Empty(Items(assigned));
+                Assert.Empty(Ui.Items(assigned));
                 Ui.Find<Button>(form, "btnChooseAll").PerformClick();
                 Assert.Equal(2, assigned.Items.Count);
                 Ui.Find<Button>(form, "btnCancelAll").PerformClick();
                 Assert.Equal(2, toAssign.Items.Count);
                 toAssign.SelectedItem = "8930000022222";
                 Ui.Find<Button>(form, "btnChooseOne").PerformClick();
-                Assert.Equal(new[] { "8930000022222" }, Items(assigned));
+                Assert.Equal(new[] { "8930000022222" }, Ui.Items(assigned));
 
                 ui.Answering(() => Ui.Find<Button>(form, "btnSendResult").PerformClick());
                 DataTable rows = ui.Rows("SELECT card_code, deal_flag FROM OperIcInfo WHERE cop_ems_no = 'COP-A01'");
@@ -111,12 +104,12 @@ namespace QPAuth.Tests
                 Ui.Find<Button>(form, "btnSearch").PerformClick();
                 ChooseManual(form, 0);
                 ListBox all = Ui.Find<ListBox>(form, "lbxToAssign"), marked = Ui.Find<ListBox>(form, "lbxAssigned");
-                Assert.Equal(new[] { "8930000011111", "8930000022222" }, Items(all));
-                Assert.Empty(Items(marked));
+                Assert.Equal(new[] { "8930000011111", "8930000022222" }, Ui.Items(all));
+                Assert.Empty(Ui.Items(marked));
 
                 all.SelectedItem = "8930000011111";
                 Ui.Find<Button>(form, "btnChooseOne").PerformClick();
-                Assert.Equal(new[] { "8930000011111" }, Items(marked));
+                Assert.Equal(new[] { "8930000011111" }, Ui.Items(marked));
                 ui.Answering(() => Ui.Find<Button>(form, "btnSendResult").PerformClick());
                 DataTable rows = ui.Rows("SELECT card_code, cop_ems_no, deal_flag FROM OperDelIcInfo");
                 Assert.Single(rows.Rows);

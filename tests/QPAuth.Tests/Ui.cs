@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Diagnostics;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Windows.Forms;
 using com.obvolor.eportca;
@@ -17,6 +20,7 @@ namespace QPAuth.Tests
     {
         public readonly string Dir = Path.Combine(Path.GetTempPath(), "qpauth-" + Guid.NewGuid().ToString("N"));
         public readonly List<string> Messages = new List<string>();
+        private Process server;
 
         public Ui()
         {
@@ -45,6 +49,45 @@ namespace QPAuth.Tests
                 "INSERT INTO OperIcInfo VALUES('1','3201960001','COP-A01','B12345678901','3201980099','101','8930000011111','1','0')" }, true);
         }
 
+        public void Setting(string key, string value)
+        {
+            string ini = Path.Combine(this.Dir, "QPAuth.ini");
+            List<string> lines = new List<string>(File.ReadAllLines(ini));
+            lines.RemoveAll(line => line.StartsWith(key + "="));
+            lines.Add(key + "=" + value);
+            File.WriteAllLines(ini, lines.ToArray());
+        }
+
+        /// <summary>Starts the E-Port server stand-in on a free loopback port, the settings pointing at it.</summary>
+        public string StartServer()
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            string script = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "EPortServer", "eport_server.py");
+            this.server = Process.Start(new ProcessStartInfo("python3", script + " --port " + port + " --state " + Path.Combine(this.Dir, "state.json")) { UseShellExecute = false, RedirectStandardOutput = true });
+            this.server.StandardOutput.ReadLine();
+            this.Setting("WebService", "127.0.0.1:" + port);
+            this.Setting("ParaDownService", "http://127.0.0.1:" + port + "/ParaDown");
+            this.Setting("TRADE_CODE", "3201980099");
+            return "127.0.0.1:" + port;
+        }
+
+        /// <summary>The authorizations the server holds, as "card manual" pairs.</summary>
+        public string ServerAuths()
+        {
+            string state = Path.Combine(this.Dir, "state.json");
+            if (!File.Exists(state)) return "";
+            List<string> pairs = new List<string>();
+            foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(File.ReadAllText(state), "\"card_code\": \"([^\"]*)\",\\s*\"cop_ems_no\": \"([^\"]*)\""))
+            {
+                pairs.Add(m.Groups[1].Value + " " + m.Groups[2].Value);
+            }
+            pairs.Sort();
+            return string.Join(", ", pairs.ToArray());
+        }
+
         public DataTable Rows(string sql)
         {
             DataSet ds = new DataSet();
@@ -58,6 +101,13 @@ namespace QPAuth.Tests
         public static T Find<T>(Control root, string name) where T : Control
         {
             return (T)root.Controls.Find(name, true)[0];
+        }
+
+        public static string[] Items(ListBox box)
+        {
+            string[] items = new string[box.Items.Count];
+            box.Items.CopyTo(items, 0);
+            return items;
         }
 
         public static object Call(object target, string method, params object[] args)
@@ -142,6 +192,11 @@ namespace QPAuth.Tests
 
         public void Dispose()
         {
+            if (this.server != null)
+            {
+                this.server.Kill();
+                this.server.WaitForExit();
+            }
             foreach (Form form in GetOpenForms())
             {
                 form.Dispose();

@@ -1,19 +1,29 @@
-using System;
+using System.Web.Services;
+using System.Web.Services.Protocols;
+using System.Xml.Serialization;
 
 namespace com.obvolor.qpauth.ParaDown
 {
-	public class ParaDownService
+	/// <summary>
+	/// 参数下载服务（Web 引用）：取得 WebService 地址
+	/// </summary>
+	[WebServiceBinding(Name = "ParaDownServiceSoap", Namespace = "http://tempuri.org/ParaDown")]
+	public class ParaDownService : SoapHttpClientProtocol
 	{
 		public ParaDownService(string url)
 		{
+			this.Url = url;
 		}
 
+		[SoapDocumentMethod("http://tempuri.org/ParaDown/getParameter", RequestNamespace = "http://tempuri.org/ParaDown", ResponseNamespace = "http://tempuri.org/ParaDown")]
 		public Parameter getParameter()
 		{
-			throw new NotImplementedException("ParaDown 尚未实现");
+			object[] results = this.Invoke("getParameter", new object[0]);
+			return (Parameter)results[0];
 		}
 	}
 
+	[XmlType(Namespace = "http://tempuri.org/ParaDown")]
 	public class Parameter
 	{
 		public string validateIp;

@@ -1,4 +1,7 @@
 using System;
+using System.Collections;
+using System.Xml;
+using com.obvolor.qpauth.dao;
 
 namespace com.obvolor.qpauth.bll
 {
@@ -7,9 +10,44 @@ namespace com.obvolor.qpauth.bll
 	/// </summary>
 	public class AgentProcessor
 	{
-		public bool DownAgentSetting(bool overwrite)
+		/// <summary>
+		/// 从服务下载委托给本报关行（GlbVarible.TRADE_CODE）的手册写入 CorpIcInfo；replace 为真时先清空本地手册。
+		/// 服务没有手册或不可用时返回 false
+		/// </summary>
+		public bool DownAgentSetting(bool replace)
 		{
-			throw new NotImplementedException("下载委托关系尚未实现");
+			try
+			{
+				XmlDocument doc = new XmlDocument();
+				doc.XmlResolver = null;
+				doc.LoadXml(AgentSendRecv.GetService().getAgentEms(GlbVarible.TRADE_CODE));
+				XmlNodeList manuals = doc.DocumentElement.SelectNodes("Manual");
+				if (manuals.Count == 0)
+				{
+					return false;
+				}
+				ArrayList sqls = new ArrayList();
+				if (replace)
+				{
+					sqls.Add("DELETE FROM CorpIcInfo");
+				}
+				foreach (XmlElement manual in manuals)
+				{
+					string[] values = new string[] { manual.GetAttribute("biz_type"), manual.GetAttribute("trade_code"), manual.GetAttribute("cop_ems_no"), GlbVarible.TRADE_CODE, manual.GetAttribute("ems_no"), manual.GetAttribute("auth_code") };
+					for (int i = 0; i < values.Length; i++)
+					{
+						values[i] = values[i].Replace("'", "''");
+					}
+					sqls.Add(string.Format("DELETE FROM CorpIcInfo WHERE trade_code = '{1}' AND cop_ems_no = '{2}'", values));
+					sqls.Add(string.Format("INSERT INTO CorpIcInfo(biz_type,trade_code,cop_ems_no,synonym_code,ems_no,auth_code,all_operator,grant_type) VALUES('{0}','{1}','{2}','{3}','{4}','{5}','0','1')", values));
+				}
+				new UpdateDao(GlbVarible.dbConnstr).Update((string[])sqls.ToArray(typeof(string)), true);
+				return true;
+			}
+			catch (Exception)
+			{
+				return false;
+			}
 		}
 	}
 }
