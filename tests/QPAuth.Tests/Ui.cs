@@ -31,7 +31,9 @@ namespace QPAuth.Tests
 
         public EPortCA Ca { get { return new EPortCA(Path.Combine(this.Dir, "card.txt")); } }
 
-        public UpdateDao Dao { get { return new UpdateDao("Data Source=" + Path.Combine(this.Dir, "QPAuth.db") + ";Version=3;"); } }
+        private string ConnStr { get { return "Data Source=" + Path.Combine(this.Dir, "QPAuth.db") + ";Version=3;"; } }
+
+        public UpdateDao Dao { get { return new UpdateDao(this.ConnStr); } }
 
         /// <summary>Puts a legal-person (priv) or operator card into the reader.</summary>
         public void Card(bool priv)
@@ -91,7 +93,7 @@ namespace QPAuth.Tests
         public DataTable Rows(string sql)
         {
             DataSet ds = new DataSet();
-            using (Mono.Data.Sqlite.SqliteConnection conn = new Mono.Data.Sqlite.SqliteConnection("Data Source=" + Path.Combine(this.Dir, "QPAuth.db") + ";Version=3;"))
+            using (Mono.Data.Sqlite.SqliteConnection conn = new Mono.Data.Sqlite.SqliteConnection(this.ConnStr))
             {
                 new Mono.Data.Sqlite.SqliteDataAdapter(sql, conn).Fill(ds);
             }
