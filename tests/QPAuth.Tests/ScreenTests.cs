@@ -30,17 +30,25 @@ namespace QPAuth.Tests
 
                 ui.Answering(() => Ui.Find<Button>(form, "btnDel").PerformClick(), DialogResult.No);
                 Assert.Equal(2, ui.Rows("SELECT * FROM CorpIcInfo").Rows.Count);
+                grid.CurrentRowIndex = 1;
                 ui.Answering(() => Ui.Find<Button>(form, "btnDel").PerformClick(), DialogResult.Yes);
                 Assert.Equal(new[] { "是否确定删除？", "是否确定删除？" }, ui.Messages.ToArray());
                 DataTable rows = ui.Rows("SELECT cop_ems_no FROM CorpIcInfo");
                 Assert.Single(rows.Rows);
-                Assert.Equal("COP-B02", rows.Rows[0][0]);
+                Assert.Equal("COP-A01", rows.Rows[0][0]);
+                Assert.Equal("3201960009", Ui.Find<TextBox>(form, "txtTRADE_CODE").Text);
 
                 Ui.Find<Button>(form, "btnAdd").PerformClick();
                 Assert.Equal("", Ui.Find<TextBox>(form, "txtTRADE_CODE").Text);
                 ui.Answering(() => Ui.Find<Button>(form, "btnEdit").PerformClick());
                 Assert.Equal("经营单位代码不可为空！", ui.Messages[2]);
                 Assert.Single(ui.Rows("SELECT * FROM CorpIcInfo").Rows);
+
+                form.Close();
+                form = Ui.Show(new CorpSetForm());
+                ui.Answering(() => Ui.Find<Button>(form, "btnDel").PerformClick(), DialogResult.Yes);
+                Assert.Equal(4, ui.Messages.Count);
+                Assert.Empty(ui.Rows("SELECT * FROM CorpIcInfo").Rows);
             }
         }
 

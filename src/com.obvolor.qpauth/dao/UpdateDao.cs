@@ -40,10 +40,17 @@ namespace com.obvolor.qpauth.dao
 					table.Columns.Add(column.ColumnName, column.DataType);
 				}
 			}
+			// Mono 的 DataGrid 在窗体显示前收到空表的第一行时不建行：先放一个空行（暂不检查约束），导入后再移去
+			bool enforce = ds.EnforceConstraints;
+			ds.EnforceConstraints = false;
+			DataRow first = table.NewRow();
+			table.Rows.Add(first);
 			foreach (DataRow row in filled.Rows)
 			{
 				table.ImportRow(row);
 			}
+			table.Rows.Remove(first);
+			ds.EnforceConstraints = enforce;
 			return ds;
 		}
 

@@ -700,8 +700,8 @@ namespace com.obvolor.qpauth.view
 						}
 						BindingManagerBase grid = this.dataGrid1.BindingContext[this.dataGrid1.DataSource,this.dataGrid1.DataMember];
 						DataRow row = ((DataRowView)grid.Current).Row;
-						row.Delete();
 						this.dataGrid1.CurrentRowIndex = 0;
+						row.Delete();
 						break;
 					case DialogResult.No:
 						return;
