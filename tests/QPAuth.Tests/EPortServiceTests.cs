@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.IO;
 using System.Windows.Forms;
 using com.obvolor.cusdeci.common.interfacedefination;
 using com.obvolor.qpauth.bll;
@@ -12,8 +13,7 @@ namespace QPAuth.Tests
     {
         private static LoadAgentForm Main(Ui ui)
         {
-            LoadAgentForm main = new LoadAgentForm(ui.Ca, ui.Dir);
-            main.InitForm(new HostParameter("88888888", ui.Ca, "127.0.0.1:1"));
+            LoadAgentForm main = ui.Hosted();
             Ui.Show(main);
             return main;
         }
@@ -27,6 +27,7 @@ namespace QPAuth.Tests
                 LoadAgentForm main = Main(ui);
                 string cop = null;
                 string[] rights = null;
+                bool syncAfterFailedGet = true;
                 ui.Answering(() => Ui.Toolbar(main, "获取内部编号"), onDialog: dialog =>
                 {
                     Button get = Ui.Find<Button>(dialog, "btnOK");
@@ -39,18 +40,23 @@ namespace QPAuth.Tests
                     rights = Ui.Items(Ui.Find<CheckedListBox>(dialog, "checkedListBox1"));
                     Ui.Find<Button>(dialog, "btnCopyToLocal").PerformClick();
                     Ui.Find<Button>(dialog, "btnCopyToLocal").PerformClick();
+                    Ui.Find<TextBox>(dialog, "txtEms_No").Text = "C12345678902";
+                    Ui.Find<Button>(dialog, "btnCopyToLocal").PerformClick();
                     Ui.Find<TextBox>(dialog, "txtEms_No").Text = "Z00000000000";
                     get.PerformClick();
+                    syncAfterFailedGet = Ui.Find<Button>(dialog, "btnCopyToLocal").Enabled;
                     Ui.Find<TextBox>(dialog, "txtEms_No").Text = "D12345678903";
                     get.PerformClick();
                     Ui.Find<Button>(dialog, "btnCancel").PerformClick();
                 });
                 Assert.Equal("COP-A01", cop);
                 Assert.Equal(new[] { "查看权", "代理报关权" }, rights);
-                Assert.Equal(new[] { "手册编号不可为空！", "经营单位代码不可为空！", "完成同步！", "完成同步！", "手册 Z00000000000 不存在", "该操作员卡没有任何授权！" }, ui.Messages.ToArray());
+                Assert.Equal(new[] { "手册编号不可为空！", "经营单位代码不可为空！", "完成同步！", "完成同步！", "手册编号或经营单位代码已更改，请重新获取！", "手册 Z00000000000 不存在", "该操作员卡没有任何授权！" }, ui.Messages.ToArray());
                 DataTable rows = ui.Rows("SELECT cop_ems_no, ems_no, trade_code, synonym_code, auth_code FROM CorpIcInfo");
                 Assert.Single(rows.Rows);
                 Assert.Equal(new object[] { "COP-A01", "B12345678901", "3201960001", "3201980099", "101" }, rows.Rows[0].ItemArray);
+                Assert.False(syncAfterFailedGet);
+                Assert.False(File.Exists("c:\\a.xml"));
             }
         }
 
@@ -80,6 +86,7 @@ namespace QPAuth.Tests
                 Assert.Equal(2, rows.Rows.Count);
                 Assert.Equal(new object[] { "COP-A01", "COP-B02" }, new object[] { rows.Rows[0][0], rows.Rows[1][0] });
                 Assert.Equal("101", ui.Rows("SELECT auth_code FROM CorpIcInfo WHERE cop_ems_no = 'COP-A01'").Rows[0][0]);
+                Assert.False(File.Exists("c:\\a.xml"));
             }
         }
 
@@ -106,6 +113,11 @@ namespace QPAuth.Tests
                 ui.Answering(() => Ui.Find<Button>(main, "m_btnApply").PerformClick());
                 Assert.Equal("发送失败！手册 COP-D04 未委托给报关行 3201980099", ui.Messages[1]);
                 Assert.Equal("8930000022222 COP-B02", ui.ServerAuths());
+
+                tree.SelectedNode = tree.Nodes[0].Nodes[1].Nodes[0];
+                list.Items[2].Checked = false;
+                ui.Answering(() => Ui.Find<Button>(main, "m_btnApply").PerformClick());
+                Assert.Equal(new[] { "发送成功！", "发送失败！手册 COP-D04 未委托给报关行 3201980099", "发送成功！" }, ui.Messages.ToArray());
             }
         }
 

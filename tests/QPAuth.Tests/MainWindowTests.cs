@@ -52,12 +52,27 @@ namespace QPAuth.Tests
         }
 
         [Fact]
+        public void AWrongCardPasswordClosesTheAuthorizationScreens()
+        {
+            using (Ui ui = new Ui())
+            {
+                ui.Hosted("00000000");
+                foreach (Form form in new Form[] { new SetAgentForm(ui.Ca, ui.Dir), new DelAgentForm(ui.Ca, ui.Dir) })
+                {
+                    ui.Answering(() => Ui.Show(form));
+                    Assert.False(form.Visible);
+                }
+                Assert.Equal(new[] { "IC卡密码验证失败！", "IC卡密码验证失败！" }, ui.Messages.ToArray());
+            }
+        }
+
+        [Fact]
         public void SavingTheTickedManualsReplacesTheCardsAuthorizations()
         {
             using (Ui ui = new Ui())
             {
                 ui.Seed();
-                Form form = Ui.Show(new LoadAgentForm(ui.Ca, ui.Dir));
+                Form form = Ui.Show(ui.Hosted());
                 ListView list = Ui.Find<ListView>(form, "m_lvEmsList");
                 Ui.Find<TreeView>(form, "m_tvCard").SelectedNode = CardNode(form, "8930000011111");
                 Assert.True(list.Items[0].Checked);
@@ -77,6 +92,16 @@ namespace QPAuth.Tests
                 Assert.Equal(new object[] { "COP-B02", "1", "1" }, rows.Rows[0].ItemArray);
                 Assert.Equal("COP-B02", CardNode(form, "8930000011111").Nodes[0].Text);
                 Assert.Single(CardNode(form, "8930000011111").Nodes);
+
+                TreeView tree = Ui.Find<TreeView>(form, "m_tvCard");
+                tree.SelectedNode = CardNode(form, "8930000022222");
+                Assert.False(Ui.Find<CheckBox>(form, "checkBox1").Checked);
+                tree.SelectedNode = CardNode(form, "8930000011111");
+                ui.Answering(() => Ui.Toolbar(form, "设置授权"), onDialog: dialog => dialog.Close());
+                Assert.Equal("", Ui.Find<Label>(form, "txtCurOper").Text);
+                Assert.Empty(list.CheckedItems);
+                tree.SelectedNode = CardNode(form, "8930000011111");
+                Assert.True(list.Items[1].Checked);
             }
         }
 
@@ -88,7 +113,7 @@ namespace QPAuth.Tests
                 ui.Seed();
                 Form form = Ui.Show(new LoadAgentForm(ui.Ca, ui.Dir));
                 ui.Answering(() => Ui.Find<Button>(form, "m_btnApply").PerformClick());
-                Assert.Equal("请先选择操作员卡", ui.Messages[0]);
+                Assert.Equal(new[] { "请先选择操作员卡" }, ui.Messages.ToArray());
                 Assert.Single(ui.Rows("SELECT * FROM OperIcInfo").Rows);
             }
         }

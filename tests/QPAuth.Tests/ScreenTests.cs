@@ -17,7 +17,7 @@ namespace QPAuth.Tests
             using (Ui ui = new Ui())
             {
                 ui.Seed();
-                new LoadAgentForm(ui.Ca, ui.Dir);
+                ui.Hosted();
                 Form form = Ui.Show(new CorpSetForm());
                 DataGrid grid = Ui.Find<DataGrid>(form, "dataGrid1");
                 Assert.Equal(2, ((DataSet)grid.DataSource).Tables["corpIcInfo"].Rows.Count);
@@ -68,7 +68,7 @@ namespace QPAuth.Tests
             using (Ui ui = new Ui())
             {
                 ui.Seed();
-                new LoadAgentForm(ui.Ca, ui.Dir);
+                ui.Hosted();
                 Form form = Ui.Show(new SetAgentForm(ui.Ca, ui.Dir));
                 Ui.Find<TextBox>(form, "txtEMS_NO").Text = "C123";
                 Ui.Find<Button>(form, "btnSearch").PerformClick();
@@ -98,6 +98,14 @@ namespace QPAuth.Tests
                 DataTable rows = ui.Rows("SELECT card_code, deal_flag FROM OperIcInfo WHERE cop_ems_no = 'COP-A01'");
                 Assert.Single(rows.Rows);
                 Assert.Equal(new object[] { "8930000022222", "1" }, rows.Rows[0].ItemArray);
+
+                Ui.Find<Button>(form, "btnChooseAll").PerformClick();
+                ui.Answering(() => ChooseManual(form, 1), DialogResult.Yes);
+                Assert.Equal("是否保存？", ui.Messages[1]);
+                rows = ui.Rows("SELECT card_code, cop_ems_no, ems_no FROM OperIcInfo ORDER BY card_code");
+                Assert.Equal(2, rows.Rows.Count);
+                Assert.Equal(new object[] { "8930000011111", "COP-A01", "B12345678901" }, rows.Rows[0].ItemArray);
+                Assert.Equal(new object[] { "8930000022222", "COP-A01", "B12345678901" }, rows.Rows[1].ItemArray);
             }
         }
 
@@ -107,7 +115,7 @@ namespace QPAuth.Tests
             using (Ui ui = new Ui())
             {
                 ui.Seed();
-                new LoadAgentForm(ui.Ca, ui.Dir);
+                ui.Hosted();
                 Form form = Ui.Show(new DelAgentForm(ui.Ca, ui.Dir));
                 Ui.Find<Button>(form, "btnSearch").PerformClick();
                 ChooseManual(form, 0);
@@ -122,6 +130,14 @@ namespace QPAuth.Tests
                 DataTable rows = ui.Rows("SELECT card_code, cop_ems_no, deal_flag FROM OperDelIcInfo");
                 Assert.Single(rows.Rows);
                 Assert.Equal(new object[] { "8930000011111", "COP-A01", "3" }, rows.Rows[0].ItemArray);
+
+                Ui.Find<Button>(form, "btnChooseAll").PerformClick();
+                Assert.Equal(new[] { "8930000011111", "8930000022222" }, Ui.Items(marked));
+                ui.Answering(() => ChooseManual(form, 1), DialogResult.Yes);
+                rows = ui.Rows("SELECT card_code, cop_ems_no, ems_no FROM OperDelIcInfo ORDER BY card_code");
+                Assert.Equal(2, rows.Rows.Count);
+                Assert.Equal(new object[] { "8930000011111", "COP-A01", "B12345678901" }, rows.Rows[0].ItemArray);
+                Assert.Equal(new object[] { "8930000022222", "COP-A01", "B12345678901" }, rows.Rows[1].ItemArray);
             }
         }
 
@@ -131,10 +147,14 @@ namespace QPAuth.Tests
             using (Ui ui = new Ui())
             {
                 ui.Seed();
-                new LoadAgentForm(ui.Ca, ui.Dir);
+                ui.Hosted();
+                ui.Dao.Update("UPDATE CorpIcInfo SET all_operator = '1' WHERE cop_ems_no = 'COP-A01'");
                 Form form = Ui.Show(new CfgAgentForm());
                 TreeView tree = Ui.Find<TreeView>(form, "m_tvCard");
+                tree.SelectedNode = tree.Nodes[0].Nodes[0];
+                Assert.True(Ui.Find<CheckBox>(form, "checkBox1").Checked);
                 tree.SelectedNode = tree.Nodes[0].Nodes[1];
+                Assert.False(Ui.Find<CheckBox>(form, "checkBox1").Checked);
                 Ui.Find<ListView>(form, "m_lvEmsList").Items[1].Checked = true;
                 Ui.Find<Button>(form, "m_btnApply").PerformClick();
                 Assert.Equal("COP-B02", tree.Nodes[0].Nodes[1].Nodes[0].Text);

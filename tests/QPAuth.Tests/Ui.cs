@@ -7,8 +7,10 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Windows.Forms;
+using com.obvolor.cusdeci.common.interfacedefination;
 using com.obvolor.eportca;
 using com.obvolor.qpauth.dao;
+using com.obvolor.qpauth.view;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -34,6 +36,14 @@ namespace QPAuth.Tests
         private string ConnStr { get { return "Data Source=" + Path.Combine(this.Dir, "QPAuth.db") + ";Version=3;"; } }
 
         public UpdateDao Dao { get { return new UpdateDao(this.ConnStr); } }
+
+        /// <summary>The module as the host starts it: the main window, then the host's parameters with this card password.</summary>
+        public LoadAgentForm Hosted(string password = "88888888")
+        {
+            LoadAgentForm main = new LoadAgentForm(this.Ca, this.Dir);
+            main.InitForm(new HostParameter(password, this.Ca, "127.0.0.1:1"));
+            return main;
+        }
 
         /// <summary>Puts a legal-person (priv) or operator card into the reader.</summary>
         public void Card(bool priv)

@@ -19,6 +19,7 @@ namespace com.obvolor.qpauth.view
         private com.obvolor.cusdeci.common.interfacedefination.IInitParameter m_objParam;
         private Button m_btnError = null;
         private string strCOP_EMS_NO = "";
+        private ListViewItem m_itemCurEms = null;
         private int iHasChanged = 0;
         private int iToRow = 0;
         private Button btnCancelAll;
@@ -437,11 +438,13 @@ namespace com.obvolor.qpauth.view
             try
             {
                 this.strCOP_EMS_NO = "";
+                this.m_itemCurEms = null;
                 if (this.m_lvEmsList.Focused)
                 {
                     if (this.m_lvEmsList.FocusedItem != null)
                     {
                         this.strCOP_EMS_NO = this.m_lvEmsList.FocusedItem.SubItems[1].Text;
+                        this.m_itemCurEms = this.m_lvEmsList.FocusedItem;
                     }
                     else
                     {
@@ -522,7 +525,10 @@ namespace com.obvolor.qpauth.view
         {
             for (int i = 0; i < this.lbxToAssign.Items.Count; i++)
             {
-                this.lbxAssigned.Items.Add(this.lbxToAssign.Items[i]);
+                if (!this.lbxAssigned.Items.Contains(this.lbxToAssign.Items[i]))
+                {
+                    this.lbxAssigned.Items.Add(this.lbxToAssign.Items[i]);
+                }
             }
             this.lbxToAssign.Items.Clear();
             this.iHasChanged++;
@@ -561,7 +567,7 @@ namespace com.obvolor.qpauth.view
             sqlList[0] = "DELETE FROM OperDelIcInfo WHERE cop_ems_no = '" + EscapeQuotes(this.strCOP_EMS_NO) + "'";
             for (int i = 0; i < this.lbxAssigned.Items.Count; i++)
             {
-                sqlList[i + 1] = "insert into OperDelIcInfo (biz_type, trade_code, cop_ems_no, ems_no, synonym_code, auth_code, card_code,DEAL_FLAG,ALL_OPERATOR) VALUES('" + EscapeQuotes(this.m_lvEmsList.FocusedItem.SubItems[3].Text) + "','" + EscapeQuotes(this.m_lvEmsList.FocusedItem.SubItems[0].Text) + "','" + EscapeQuotes(this.m_lvEmsList.FocusedItem.SubItems[1].Text) + "','" + EscapeQuotes(this.m_lvEmsList.FocusedItem.SubItems[2].Text) + "','" + EscapeQuotes(this.m_lvEmsList.FocusedItem.SubItems[6].Text) + "','" + EscapeQuotes(this.m_lvEmsList.FocusedItem.SubItems[4].Text) + "','" + EscapeQuotes(this.lbxAssigned.Items[i].ToString()) + "','3','0')";
+                sqlList[i + 1] = "insert into OperDelIcInfo (biz_type, trade_code, cop_ems_no, ems_no, synonym_code, auth_code, card_code,DEAL_FLAG,ALL_OPERATOR) VALUES('" + EscapeQuotes(this.m_itemCurEms.SubItems[3].Text) + "','" + EscapeQuotes(this.m_itemCurEms.SubItems[0].Text) + "','" + EscapeQuotes(this.m_itemCurEms.SubItems[1].Text) + "','" + EscapeQuotes(this.m_itemCurEms.SubItems[2].Text) + "','" + EscapeQuotes(this.m_itemCurEms.SubItems[6].Text) + "','" + EscapeQuotes(this.m_itemCurEms.SubItems[4].Text) + "','" + EscapeQuotes(this.lbxAssigned.Items[i].ToString()) + "','3','0')";
             }
             this.updateDao.Update(sqlList, true);
             DataSet set = new DataSet();
@@ -642,7 +648,11 @@ namespace com.obvolor.qpauth.view
             catch
             {
             }
-            this.CheckPwd(bll.GlbVarible.CardPwd);
+            if (!this.CheckPwd(bll.GlbVarible.CardPwd))
+            {
+                MessageBox.Show("IC卡密码验证失败！", "警告", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                base.Close();
+            }
         }
     }
 }

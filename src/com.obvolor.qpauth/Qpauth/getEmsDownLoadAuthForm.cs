@@ -328,6 +328,8 @@ namespace com.obvolor.qpauth.view
 			System.Windows.Forms.Cursor.Current=Cursors.WaitCursor;
 			try
 			{
+                this.btnCopyToLocal.Enabled = false;
+                checkedListBox1.Items.Clear();
                 strEms_No = txtEms_No.Text;
                 strTrade_Code = txtTrade_Code.Text;
                 String strIcCard = GetID_CARD();
@@ -542,13 +544,9 @@ namespace com.obvolor.qpauth.view
                 }
                 returnInfo = retInfo;
 
-                System.IO.StreamWriter sw = new StreamWriter("c:\\a.xml");
-                sw.Write(returnInfo);
-                sw.Flush();
-                sw.Close();
                 System.Xml.XmlDocument xmlDoc = new System.Xml.XmlDocument();
                 xmlDoc.XmlResolver = null;
-                xmlDoc.Load("c:\\a.xml");
+                xmlDoc.LoadXml(returnInfo);
                 foreach (System.Xml.XmlNode node1 in xmlDoc.ChildNodes)
                 {
                     foreach (System.Xml.XmlNode node in node1.ChildNodes)
@@ -610,7 +608,12 @@ namespace com.obvolor.qpauth.view
             }
             try
             {
-                //保存
+                //保存：手册编号、经营单位代码须与获取时相同
+                if (txtEms_No.Text != strEms_No || txtTrade_Code.Text != strTrade_Code)
+                {
+                    MessageBox.Show("手册编号或经营单位代码已更改，请重新获取！");
+                    return;
+                }
                 strEms_No = txtEms_No.Text;
                 strTrade_Code = txtTrade_Code.Text;
                 strAuthCode = strAuthCode.Substring(0, 3);

@@ -171,6 +171,7 @@ namespace com.obvolor.qpauth.view
         private void LoadListViewData() 
         {
             this.m_lvEmsList.Items.Clear();
+            this.checkBox1.Checked = false;
 
             this.updateDao.QryForOperIcInfo(this.m_strCurNodeText);
             string[] textArray1 = new string[6];

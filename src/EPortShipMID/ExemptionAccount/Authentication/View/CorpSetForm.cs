@@ -828,13 +828,9 @@ namespace com.obvolor.qpauth.view
 				xmlStr = strtemp;
 
 
-				StreamWriter sw = new StreamWriter(@"c:\a.xml");
-				sw.Write(xmlStr);
-				sw.Flush();
-				sw.Close();
 				XmlDocument xml1 = new XmlDocument();
 				xml1.XmlResolver = null;
-				xml1.Load(@"c:\a.xml");
+				xml1.LoadXml(xmlStr);
 				foreach(XmlNode nd in xml1.ChildNodes)
 				{
 					foreach(XmlNode node in nd.ChildNodes)

@@ -951,6 +951,7 @@ namespace com.obvolor.qpauth.view
             if (this.updateDao != null)
             {
                 this.m_lvEmsList.Items.Clear();
+                this.checkBox1.Checked = false;
                 DataSet set = this.updateDao.QryForOperIcInfo(this.m_strCurNodeText);
                 for (int i = 0; i < this.m_dtCorpIcInfo.Rows.Count; i++)
                 {
@@ -986,6 +987,9 @@ namespace com.obvolor.qpauth.view
                 if (this.updateDao != null)
                 {
                     this.m_tvCard.Nodes.Clear();
+                    this.m_strCurNodeTag = "";
+                    this.m_strCurNodeText = "";
+                    this.txtCurOper.Text = "";
                     this.m_tvCard.Nodes.Add(new TreeNode("报关行操作员卡"));
                     DataSet set = this.updateDao.QryForIcCardInfo();
                     for (int i = 0; i < set.Tables[0].Rows.Count; i++)
@@ -1084,13 +1088,14 @@ namespace com.obvolor.qpauth.view
             else
             {
                 MessageBox.Show("请先选择操作员卡", "提示", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                return;
             }
             Cursor.Current = Cursors.WaitCursor;
             try
             {
                 try
                 {
-                    this.Send(this.m_tvCard.SelectedNode.Text);
+                    this.Send(this.m_strCurNodeText);
                 }
                 catch (Exception exception)
                 {
@@ -1188,7 +1193,7 @@ namespace com.obvolor.qpauth.view
             {
                 try
                 {
-                    this.Send(this.m_tvCard.SelectedNode.Text);
+                    this.Send(this.GetCardNode().Text);
                 }
                 catch (Exception exception)
                 {
@@ -1328,7 +1333,7 @@ namespace com.obvolor.qpauth.view
                     {
                         try
                         {
-                            this.Send(this.m_tvCard.SelectedNode.Text);
+                            this.Send(this.GetCardNode().Text);
                         }
                         catch (Exception exception2)
                         {

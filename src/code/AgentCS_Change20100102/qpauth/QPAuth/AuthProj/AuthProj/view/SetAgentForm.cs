@@ -52,6 +52,7 @@ namespace com.obvolor.qpauth.view
 
 		private IInitParameter m_objParam;
 		private string strCOP_EMS_NO=""; 
+		private System.Windows.Forms.ListViewItem m_itemCurEms=null; 
 		private int iHasChanged = 0; 
 		private int iToRow = 0; 
 
@@ -449,8 +450,10 @@ namespace com.obvolor.qpauth.view
 			{
 			}
 
-			if(CheckPwd(GlbVarible.CardPwd))
+			if(!CheckPwd(GlbVarible.CardPwd))
 			{
+				MessageBox.Show("IC卡密码验证失败！", "警告", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+				this.Close();
 			}
 		}
 
@@ -586,11 +589,13 @@ namespace com.obvolor.qpauth.view
 			try
 			{
 				strCOP_EMS_NO = "";
+				m_itemCurEms = null;
 				if(this.m_lvEmsList.Focused)
 				{
 					if(m_lvEmsList.FocusedItem!=null)
 					{
 						strCOP_EMS_NO = m_lvEmsList.FocusedItem.SubItems[1].Text;
+						m_itemCurEms = m_lvEmsList.FocusedItem;
 					}
 					else
 						return;
@@ -748,12 +753,12 @@ namespace com.obvolor.qpauth.view
 			for(int i=0;i<this.lbxAssigned.Items.Count;i++)
 			{
 				tempsql[i+1] = "insert into OperIcInfo (biz_type, trade_code, cop_ems_no, ems_no, synonym_code, auth_code, card_code,DEAL_FLAG,ALL_OPERATOR)"+
-				" VALUES('"+SqlQuote(m_lvEmsList.FocusedItem.SubItems[3].Text)+
-				"','" + SqlQuote(m_lvEmsList.FocusedItem.SubItems[0].Text)+
-				"','" + SqlQuote(m_lvEmsList.FocusedItem.SubItems[1].Text)+
-				"','" + SqlQuote(m_lvEmsList.FocusedItem.SubItems[2].Text)+
-				"','" + SqlQuote(m_lvEmsList.FocusedItem.SubItems[6].Text)+
-				"','" + SqlQuote(m_lvEmsList.FocusedItem.SubItems[4].Text)+
+				" VALUES('"+SqlQuote(m_itemCurEms.SubItems[3].Text)+
+				"','" + SqlQuote(m_itemCurEms.SubItems[0].Text)+
+				"','" + SqlQuote(m_itemCurEms.SubItems[1].Text)+
+				"','" + SqlQuote(m_itemCurEms.SubItems[2].Text)+
+				"','" + SqlQuote(m_itemCurEms.SubItems[6].Text)+
+				"','" + SqlQuote(m_itemCurEms.SubItems[4].Text)+
 				"','" + SqlQuote(lbxAssigned.Items[i].ToString()) +
 				"','1','0')";
 			}
