@@ -210,9 +210,9 @@ namespace com.obvolor.qpauth.view
                 }
                 IEPortCA service = GlbVarible.CAService;
                 service.Init();
-                com.obvolor.eportca.Result result2 = service.AchieveCALink(new string[] { "VERIFYPASSWD", pwd });
+                com.obvolor.eportca.Result serviceResult = service.AchieveCALink(new string[] { "VERIFYPASSWD", pwd });
                 service.release();
-                return result2.blnSucced;
+                return serviceResult.blnSucced;
             }
             catch (Exception exception)
             {
@@ -230,22 +230,21 @@ namespace com.obvolor.qpauth.view
         {
             if (this.txtCurOper.Text != "")
             {
-                TreeNode node = null;
-                TreeNode node2 = null;
+                TreeNode cardNode = null;
+                TreeNode emsNode = null;
                 int index = 0;
                 while (index < this.m_tvCard.Nodes[0].Nodes.Count)
                 {
-                    node = this.m_tvCard.Nodes[0].Nodes[index];
-                    if (node.Text == this.txtCurOper.Text)
+                    cardNode = this.m_tvCard.Nodes[0].Nodes[index];
+                    if (cardNode.Text == this.txtCurOper.Text)
                     {
-                        int num2 = 0;
-                        while (num2 < node.Nodes.Count)
+                        int j = 0;
+                        while (j < cardNode.Nodes.Count)
                         {
-                            node2 = node.Nodes[num2];
-                            string text = node2.Text;
-                            if (node2.Tag != null)
+                            emsNode = cardNode.Nodes[j];
+                            if (emsNode.Tag != null)
                             {
-                                DataRow tag = (DataRow) node2.Tag;
+                                DataRow tag = (DataRow) emsNode.Tag;
                                 DataRow row = this.m_dtAddOperIcInfo.NewRow();
                                 row["biz_type"] = tag["biz_type"];
                                 row["trade_code"] = tag["trade_code"];
@@ -253,7 +252,7 @@ namespace com.obvolor.qpauth.view
                                 row["synonym_code"] = tag["synonym_code"];
                                 row["ems_no"] = tag["ems_no"];
                                 row["auth_code"] = tag["auth_code"];
-                                row["card_code"] = node.Text;
+                                row["card_code"] = cardNode.Text;
                                 if (this.checkBox1.Checked.Equals(true))
                                 {
                                     row["ALL_OPERATOR"] = "1";
@@ -264,28 +263,27 @@ namespace com.obvolor.qpauth.view
                                 }
                                 this.m_dtAddOperIcInfo.Rows.Add(row);
                             }
-                            num2++;
+                            j++;
                         }
                     }
                     index++;
                 }
-                string[] textArray = new string[this.m_dtAddOperIcInfo.Rows.Count + 1];
-                int num3 = this.m_dtAddOperIcInfo.Rows.Count;
-                DataRow row2 = null;
+                string[] sqls = new string[this.m_dtAddOperIcInfo.Rows.Count + 1];
+                DataRow addRow = null;
                 for (index = 0; index < this.m_dtAddOperIcInfo.Rows.Count; index++)
                 {
-                    row2 = this.m_dtAddOperIcInfo.Rows[index];
-                    textArray[index + 1] = "INSERT INTO OperIcInfo(biz_type, trade_code, cop_ems_no, ems_no, synonym_code, auth_code, card_code,DEAL_FLAG,ALL_OPERATOR) VALUES('" + EscapeSql(row2["biz_type"]) + "','" + EscapeSql(row2["trade_code"]) + "','" + EscapeSql(row2["cop_ems_no"]) + "','" + EscapeSql(row2["ems_no"]) + "','" + EscapeSql(row2["synonym_code"]) + "','" + EscapeSql(row2["auth_code"]) + "','" + EscapeSql(row2["card_code"]) + "','1','" + EscapeSql(row2["ALL_OPERATOR"]) + "')";
+                    addRow = this.m_dtAddOperIcInfo.Rows[index];
+                    sqls[index + 1] = "INSERT INTO OperIcInfo(biz_type, trade_code, cop_ems_no, ems_no, synonym_code, auth_code, card_code,DEAL_FLAG,ALL_OPERATOR) VALUES('" + EscapeSql(addRow["biz_type"]) + "','" + EscapeSql(addRow["trade_code"]) + "','" + EscapeSql(addRow["cop_ems_no"]) + "','" + EscapeSql(addRow["ems_no"]) + "','" + EscapeSql(addRow["synonym_code"]) + "','" + EscapeSql(addRow["auth_code"]) + "','" + EscapeSql(addRow["card_code"]) + "','1','" + EscapeSql(addRow["ALL_OPERATOR"]) + "')";
                 }
-                textArray[0] = "DELETE FROM OperIcInfo WHERE card_code = '" + EscapeSql(this.txtCurOper.Text) + "'";
+                sqls[0] = "DELETE FROM OperIcInfo WHERE card_code = '" + EscapeSql(this.txtCurOper.Text) + "'";
                 try
                 {
-                    this.updateDao.Update(textArray, true);
-                    DataSet set = new DataSet();
-                    this.updateDao.QryForCorpIcInfo(set);
-                    this.m_dtCorpIcInfo = set.Tables[0];
-                    DataSet set2 = this.updateDao.QryForOperIcInfo("");
-                    this.m_dtOperIcInfo = set2.Tables[0];
+                    this.updateDao.Update(sqls, true);
+                    DataSet corpSet = new DataSet();
+                    this.updateDao.QryForCorpIcInfo(corpSet);
+                    this.m_dtCorpIcInfo = corpSet.Tables[0];
+                    DataSet operSet = this.updateDao.QryForOperIcInfo("");
+                    this.m_dtOperIcInfo = operSet.Tables[0];
                     this.m_dtAddOperIcInfo = this.m_dtOperIcInfo.Clone();
                     this.m_dtAddOperIcInfo.Rows.Clear();
                 }
@@ -952,7 +950,7 @@ namespace com.obvolor.qpauth.view
             {
                 this.m_lvEmsList.Items.Clear();
                 this.checkBox1.Checked = false;
-                DataSet set = this.updateDao.QryForOperIcInfo(this.m_strCurNodeText);
+                this.updateDao.QryForOperIcInfo(this.m_strCurNodeText);
                 for (int i = 0; i < this.m_dtCorpIcInfo.Rows.Count; i++)
                 {
                     DataRow row = this.m_dtCorpIcInfo.Rows[i];
@@ -968,11 +966,10 @@ namespace com.obvolor.qpauth.view
                             return;
                         }
                         DataRow[] rowArray = emsNodesDataTable.Select("trade_code ='" + row["trade_code"].ToString() + "' and synonym_code = '" + row["synonym_code"].ToString() + "' and cop_ems_no = '" + row["cop_ems_no"].ToString() + "' and biz_type = '" + row["biz_type"].ToString() + "'");
-                        int length = rowArray.Length;
-                        if (length > 0)
+                        if (rowArray.Length > 0)
                         {
                             item.Checked = true;
-                            this.checkBox1.Checked = this.m_strCurNodeTag.ToString().EndsWith("1");
+                            this.checkBox1.Checked = this.m_strCurNodeTag.EndsWith("1");
                         }
                     }
                     this.m_lvEmsList.Items.Add(item);
@@ -991,34 +988,33 @@ namespace com.obvolor.qpauth.view
                     this.m_strCurNodeText = "";
                     this.txtCurOper.Text = "";
                     this.m_tvCard.Nodes.Add(new TreeNode("报关行操作员卡"));
-                    DataSet set = this.updateDao.QryForIcCardInfo();
-                    for (int i = 0; i < set.Tables[0].Rows.Count; i++)
+                    DataSet cardSet = this.updateDao.QryForIcCardInfo();
+                    for (int i = 0; i < cardSet.Tables[0].Rows.Count; i++)
                     {
-                        TreeNode node = null;
-                        DataRow row = set.Tables[0].Rows[i];
-                        node = new TreeNode(row["card_code"].ToString()) {
+                        TreeNode cardNode = null;
+                        DataRow row = cardSet.Tables[0].Rows[i];
+                        cardNode = new TreeNode(row["card_code"].ToString()) {
                             BackColor = Color.AliceBlue,
                             Tag = "OperIc"
                         };
-                        this.m_tvCard.Nodes[0].Nodes.Add(node);
-                        TreeNode node2 = null;
-                        DataRow row2 = null;
-                        DataRow row3 = null;
-                        DataSet set2 = this.updateDao.QryForOperIcInfo(row[0].ToString());
-                        if ((set2 != null) && (set2.Tables[0] != null))
+                        this.m_tvCard.Nodes[0].Nodes.Add(cardNode);
+                        TreeNode emsNode = null;
+                        DataRow operRow = null;
+                        DataRow corpRow = null;
+                        DataSet operSet = this.updateDao.QryForOperIcInfo(row[0].ToString());
+                        if ((operSet != null) && (operSet.Tables[0] != null))
                         {
-                            string tableName = set2.Tables[0].TableName;
-                            for (int j = 0; j < set2.Tables[0].Rows.Count; j++)
+                            for (int j = 0; j < operSet.Tables[0].Rows.Count; j++)
                             {
-                                row2 = set2.Tables[0].Rows[j];
-                                node2 = new TreeNode(row2["cop_ems_no"].ToString());
-                                string filterExpression = "biz_type = '" + row2["biz_type"].ToString() + "' and trade_code = '" + row2["trade_code"].ToString() + "' and cop_ems_no = '" + row2["cop_ems_no"].ToString() + "' and synonym_code = '" + row2["synonym_code"].ToString() + "'";
+                                operRow = operSet.Tables[0].Rows[j];
+                                emsNode = new TreeNode(operRow["cop_ems_no"].ToString());
+                                string filterExpression = "biz_type = '" + operRow["biz_type"].ToString() + "' and trade_code = '" + operRow["trade_code"].ToString() + "' and cop_ems_no = '" + operRow["cop_ems_no"].ToString() + "' and synonym_code = '" + operRow["synonym_code"].ToString() + "'";
                                 if (this.m_dtCorpIcInfo.Select(filterExpression).Length > 0)
                                 {
-                                    node.Tag = "OperIc" + row2["all_operator"].ToString();
-                                    row3 = this.m_dtCorpIcInfo.Select(filterExpression)[0];
-                                    node2.Tag = row3;
-                                    node.Nodes.Add(node2);
+                                    cardNode.Tag = "OperIc" + operRow["all_operator"].ToString();
+                                    corpRow = this.m_dtCorpIcInfo.Select(filterExpression)[0];
+                                    emsNode.Tag = corpRow;
+                                    cardNode.Nodes.Add(emsNode);
                                 }
                             }
                         }
@@ -1054,32 +1050,32 @@ namespace com.obvolor.qpauth.view
                 ListView.CheckedListViewItemCollection checkedItems = this.m_lvEmsList.CheckedItems;
                 if ((checkedItems != null) && (checkedItems.Count > 0))
                 {
-                    string[] strArray = new string[checkedItems.Count];
-                    TreeNode[] nodeArray = new TreeNode[checkedItems.Count];
+                    string[] copEmsNos = new string[checkedItems.Count];
+                    TreeNode[] emsNodes = new TreeNode[checkedItems.Count];
                     DataRow row = null;
                     for (int i = 0; i < checkedItems.Count; i++)
                     {
-                        strArray[i] = checkedItems[i].SubItems[1].Text.ToString();
-                        nodeArray[i] = new TreeNode();
-                        nodeArray[i].Text = strArray[i];
-                        row = this.m_dtCorpIcInfo.Select("trade_code ='" + checkedItems[i].SubItems[0].Text.ToString() + "' and cop_ems_no = '" + checkedItems[i].SubItems[1].Text.ToString() + "' and biz_type = '" + checkedItems[i].SubItems[3].Text.ToString() + "'")[0];
-                        nodeArray[i].Tag = row;
+                        copEmsNos[i] = checkedItems[i].SubItems[1].Text;
+                        emsNodes[i] = new TreeNode();
+                        emsNodes[i].Text = copEmsNos[i];
+                        row = this.m_dtCorpIcInfo.Select("trade_code ='" + checkedItems[i].SubItems[0].Text + "' and cop_ems_no = '" + checkedItems[i].SubItems[1].Text + "' and biz_type = '" + checkedItems[i].SubItems[3].Text + "'")[0];
+                        emsNodes[i].Tag = row;
                     }
                     TreeNode cardNode = this.GetCardNode();
                     if (cardNode != null)
                     {
                         cardNode.Nodes.Clear();
-                        cardNode.Nodes.AddRange(nodeArray);
+                        cardNode.Nodes.AddRange(emsNodes);
                         cardNode.ExpandAll();
                     }
                     cardNode.Tag = "OperIc" + (this.checkBox1.Checked ? "1" : "0");
                 }
                 else if ((this.m_tvCard.SelectedNode != null) && this.m_strCurNodeTag.StartsWith("OperIc"))
                 {
-                    TreeNode node2 = this.GetCardNode();
-                    if (node2 != null)
+                    TreeNode cardNode = this.GetCardNode();
+                    if (cardNode != null)
                     {
-                        node2.Nodes.Clear();
+                        cardNode.Nodes.Clear();
                     }
                 }
                 this.DoSaveToDb();
@@ -1208,12 +1204,12 @@ namespace com.obvolor.qpauth.view
 
         private void m_tvCard_AfterSelect(object sender, TreeViewEventArgs e)
         {
-            string m_strCurNodeText = this.m_strCurNodeText;
+            string prevNodeText = this.m_strCurNodeText;
             if ((this.m_tvCard.SelectedNode.Tag != null) && this.m_tvCard.SelectedNode.Tag.ToString().StartsWith("OperIc"))
             {
                 this.m_strCurNodeTag = this.m_tvCard.SelectedNode.Tag.ToString();
                 this.m_strCurNodeText = this.m_tvCard.SelectedNode.Text;
-                if (m_strCurNodeText != this.m_strCurNodeText)
+                if (prevNodeText != this.m_strCurNodeText)
                 {
                     this.LoadListViewData();
                 }
@@ -1222,7 +1218,7 @@ namespace com.obvolor.qpauth.view
             {
                 this.m_strCurNodeTag = this.m_tvCard.SelectedNode.Parent.Tag.ToString();
                 this.m_strCurNodeText = this.m_tvCard.SelectedNode.Parent.Text;
-                if (m_strCurNodeText != this.m_strCurNodeText)
+                if (prevNodeText != this.m_strCurNodeText)
                 {
                     this.LoadListViewData();
                 }
@@ -1266,25 +1262,25 @@ namespace com.obvolor.qpauth.view
             {
                 case "设置授权":
                 {
-                    SetAgentForm form13 = new SetAgentForm(GlbVarible.CAService, GlbVarible.strLocalRunDir);
-                    form13.ShowDialog();
+                    SetAgentForm setAgentForm = new SetAgentForm(GlbVarible.CAService, GlbVarible.strLocalRunDir);
+                    setAgentForm.ShowDialog();
                     this.LoadTreeData();
                     this.LoadListViewData();
                     return;
                 }
                 case "删除授权":
                 {
-                    DelAgentForm form14 = new DelAgentForm(GlbVarible.CAService, GlbVarible.strLocalRunDir);
-                    form14.ShowDialog();
+                    DelAgentForm delAgentForm = new DelAgentForm(GlbVarible.CAService, GlbVarible.strLocalRunDir);
+                    delAgentForm.ShowDialog();
                     this.LoadTreeData();
                     this.LoadListViewData();
                     return;
                 }
                 case "获取内部编号":
                 {
-                    getEmsDownLoadAuthForm form11 = new getEmsDownLoadAuthForm();
-                    form11.Init(this.m_objParam);
-                    form11.ShowDialog();
+                    getEmsDownLoadAuthForm getAuthForm = new getEmsDownLoadAuthForm();
+                    getAuthForm.Init(this.m_objParam);
+                    getAuthForm.ShowDialog();
                     this.LoadTreeData();
                     this.LoadListViewData();
                     return;
@@ -1304,16 +1300,16 @@ namespace com.obvolor.qpauth.view
                 }
                 case "手册设置":
                 {
-                    CorpSetForm form5 = new CorpSetForm();
-                    form5.Init(this.m_objParam);
-                    form5.ShowDialog();
+                    CorpSetForm corpSetForm = new CorpSetForm();
+                    corpSetForm.Init(this.m_objParam);
+                    corpSetForm.ShowDialog();
                     try
                     {
-                        DataSet set = new DataSet();
-                        this.updateDao.QryForCorpIcInfo(set);
-                        this.m_dtCorpIcInfo = set.Tables[0];
-                        DataSet set2 = this.updateDao.QryForOperIcInfo("");
-                        this.m_dtOperIcInfo = set2.Tables[0];
+                        DataSet corpSet = new DataSet();
+                        this.updateDao.QryForCorpIcInfo(corpSet);
+                        this.m_dtCorpIcInfo = corpSet.Tables[0];
+                        DataSet operSet = this.updateDao.QryForOperIcInfo("");
+                        this.m_dtOperIcInfo = operSet.Tables[0];
                         this.m_dtAddOperIcInfo = this.m_dtOperIcInfo.Clone();
                         this.m_dtAddOperIcInfo.Rows.Clear();
                     }
@@ -1335,9 +1331,9 @@ namespace com.obvolor.qpauth.view
                         {
                             this.Send(this.GetCardNode().Text);
                         }
-                        catch (Exception exception2)
+                        catch (Exception exception)
                         {
-                            MessageBox.Show(exception2.Message);
+                            MessageBox.Show(exception.Message);
                         }
                         return;
                     }
