@@ -24,7 +24,7 @@ namespace com.obvolor.qpauth.view
 		private System.Windows.Forms.Button m_btnClose;
 		private System.Windows.Forms.Button m_btnSaveUp;
 		private System.Windows.Forms.Button m_btnSaveNoUp;
-		private System.Windows.Forms.Panel m_pnlabc;
+		private System.Windows.Forms.Panel m_pnlEmsList;
 		private System.Windows.Forms.Button m_btnApply;
 		private System.Windows.Forms.Button m_btnAllSelect;
 		private System.Windows.Forms.Button m_btnCancelAll;
@@ -570,7 +570,7 @@ namespace com.obvolor.qpauth.view
 			this.groupBox3 = new System.Windows.Forms.GroupBox();
 			this.m_tvCard = new System.Windows.Forms.TreeView();
 			this.panel1 = new System.Windows.Forms.Panel();
-			this.m_pnlabc = new System.Windows.Forms.Panel();
+			this.m_pnlEmsList = new System.Windows.Forms.Panel();
 			this.checkBox1 = new System.Windows.Forms.CheckBox();
 			this.label3 = new System.Windows.Forms.Label();
 			this.txtCurOper = new System.Windows.Forms.TextBox();
@@ -592,7 +592,7 @@ namespace com.obvolor.qpauth.view
 			this.dataSet1 = new System.Data.DataSet();
 			this.groupBox3.SuspendLayout();
 			this.panel1.SuspendLayout();
-			this.m_pnlabc.SuspendLayout();
+			this.m_pnlEmsList.SuspendLayout();
 			this.panel2.SuspendLayout();
 			((System.ComponentModel.ISupportInitialize)(this.dataSet1)).BeginInit();
 			this.SuspendLayout();
@@ -661,7 +661,7 @@ namespace com.obvolor.qpauth.view
 			// panel1
 			// 
 			this.panel1.Controls.AddRange(new System.Windows.Forms.Control[] {
-																				 this.m_pnlabc,
+																				 this.m_pnlEmsList,
 																				 this.splitter1,
 																				 this.panel2});
 			this.panel1.Dock = System.Windows.Forms.DockStyle.Fill;
@@ -670,10 +670,10 @@ namespace com.obvolor.qpauth.view
 			this.panel1.Size = new System.Drawing.Size(868, 490);
 			this.panel1.TabIndex = 8;
 			// 
-			// m_pnlabc
+			// m_pnlEmsList
 			// 
-			this.m_pnlabc.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
-			this.m_pnlabc.Controls.AddRange(new System.Windows.Forms.Control[] {
+			this.m_pnlEmsList.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
+			this.m_pnlEmsList.Controls.AddRange(new System.Windows.Forms.Control[] {
 																				   this.checkBox1,
 																				   this.label3,
 																				   this.txtCurOper,
@@ -682,11 +682,11 @@ namespace com.obvolor.qpauth.view
 																				   this.m_btnApply,
 																				   this.label2,
 																				   this.m_lvEmsList});
-			this.m_pnlabc.Dock = System.Windows.Forms.DockStyle.Fill;
-			this.m_pnlabc.Location = new System.Drawing.Point(343, 0);
-			this.m_pnlabc.Name = "m_pnlabc";
-			this.m_pnlabc.Size = new System.Drawing.Size(525, 490);
-			this.m_pnlabc.TabIndex = 8;
+			this.m_pnlEmsList.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.m_pnlEmsList.Location = new System.Drawing.Point(343, 0);
+			this.m_pnlEmsList.Name = "m_pnlEmsList";
+			this.m_pnlEmsList.Size = new System.Drawing.Size(525, 490);
+			this.m_pnlEmsList.TabIndex = 8;
 			// 
 			// checkBox1
 			// 
@@ -857,7 +857,7 @@ namespace com.obvolor.qpauth.view
 			this.Load += new System.EventHandler(this.CfgAgentForm_Load);
 			this.groupBox3.ResumeLayout(false);
 			this.panel1.ResumeLayout(false);
-			this.m_pnlabc.ResumeLayout(false);
+			this.m_pnlEmsList.ResumeLayout(false);
 			this.panel2.ResumeLayout(false);
 			((System.ComponentModel.ISupportInitialize)(this.dataSet1)).EndInit();
 			this.ResumeLayout(false);
