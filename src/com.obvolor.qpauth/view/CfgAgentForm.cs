@@ -82,45 +82,45 @@ namespace com.obvolor.qpauth.view
             try {
                 this.m_tvCard.Nodes.Clear();
                 this.m_tvCard.Nodes.Add(new TreeNode("报关行操作员卡"));
-                DataSet ds1 = this.updateDao.QryForIcCardInfo();
+                DataSet cardSet = this.updateDao.QryForIcCardInfo();
 
-                for (int num1 = 0; num1 < ds1.Tables[0].Rows.Count; num1 = num1 + 1) 
+                for (int i = 0; i < cardSet.Tables[0].Rows.Count; i = i + 1) 
                 {
-                    DataRow row1 = ds1.Tables[0].Rows[num1];
+                    DataRow cardRow = cardSet.Tables[0].Rows[i];
 
-                    TreeNode node1 = new TreeNode(row1["card_code"].ToString());
+                    TreeNode cardNode = new TreeNode(cardRow["card_code"].ToString());
 
-                    node1.BackColor = Color.AliceBlue;
-                    node1.Tag = "OperIc";
-                    this.m_tvCard.Nodes[0].Nodes.Add(node1);
+                    cardNode.BackColor = Color.AliceBlue;
+                    cardNode.Tag = "OperIc";
+                    this.m_tvCard.Nodes[0].Nodes.Add(cardNode);
 
-                    DataSet ds2 = this.updateDao.QryForOperIcInfo(row1[0].ToString());
+                    DataSet operSet = this.updateDao.QryForOperIcInfo(cardRow[0].ToString());
 
-                    if ((ds2 != null) && (null != ds2.Tables[0])) 
+                    if ((operSet != null) && (null != operSet.Tables[0])) 
                     {
-                        DataRow row3;
-                        TreeNode node2;
+                        DataRow operRow;
+                        TreeNode emsNode;
 
-                        for (int num2 = 0; num2 < ds2.Tables[0].Rows.Count; num2 = num2 + 1)
+                        for (int j = 0; j < operSet.Tables[0].Rows.Count; j = j + 1)
                         {
-                            row3 = ds2.Tables[0].Rows[num2];
-                            node2 = new TreeNode(row3["cop_ems_no"].ToString());
+                            operRow = operSet.Tables[0].Rows[j];
+                            emsNode = new TreeNode(operRow["cop_ems_no"].ToString());
 
-                            string text2 = "biz_type = '" + row3["biz_type"].ToString() + "' and trade_code = '" + row3["trade_code"].ToString() + "' and cop_ems_no = '" + row3["cop_ems_no"].ToString() + "' and synonym_code = '" + row3["synonym_code"].ToString() + "'";
-                            if (this.m_dtCorpIcInfo.Select(text2).Length != 0) 
+                            string filterExpression = "biz_type = '" + operRow["biz_type"].ToString() + "' and trade_code = '" + operRow["trade_code"].ToString() + "' and cop_ems_no = '" + operRow["cop_ems_no"].ToString() + "' and synonym_code = '" + operRow["synonym_code"].ToString() + "'";
+                            if (this.m_dtCorpIcInfo.Select(filterExpression).Length != 0) 
                             {
-                                DataRow row2;
-                                row2 = this.m_dtCorpIcInfo.Select(text2)[0];
-                                node2.Tag = row2;
-                                node1.Nodes.Add(node2);
+                                DataRow corpRow;
+                                corpRow = this.m_dtCorpIcInfo.Select(filterExpression)[0];
+                                emsNode.Tag = corpRow;
+                                cardNode.Nodes.Add(emsNode);
                             }
                         }
                     }
                 }
                 this.m_tvCard.ExpandAll();
 
-            } catch (Exception exception1) {
-                MessageBox.Show(exception1.Message);
+            } catch (Exception exception) {
+                MessageBox.Show(exception.Message);
             }
         }
 		/// <summary>
@@ -141,8 +141,8 @@ namespace com.obvolor.qpauth.view
             {
                 MessageBox.Show("数据库连接或者WebService不可用，请重新配置！","警告",MessageBoxButtons.OK,MessageBoxIcon.Warning);
 
-                CfgParamForm cfgParamForm1 = new CfgParamForm();
-                if (cfgParamForm1.ShowDialog() == DialogResult.OK)
+                CfgParamForm cfgParamForm = new CfgParamForm();
+                if (cfgParamForm.ShowDialog() == DialogResult.OK)
                 {
                     this.processor = null;
                     this.AtFirstLoad();
@@ -155,15 +155,15 @@ namespace com.obvolor.qpauth.view
                 this.updateDao.QryForCorpIcInfo(localinfo_dataset);
 
                 this.m_dtCorpIcInfo = localinfo_dataset.Tables[0];
-                DataSet ds1 = this.updateDao.QryForOperIcInfo("");
+                DataSet operSet = this.updateDao.QryForOperIcInfo("");
 
-                this.m_dtOperIcInfo = ds1.Tables[0];
+                this.m_dtOperIcInfo = operSet.Tables[0];
                 this.m_dtAddOperIcInfo = this.m_dtOperIcInfo.Clone();
                 this.m_dtAddOperIcInfo.Rows.Clear();
             }
-            catch (Exception exception1) 
+            catch (Exception exception) 
             {
-                MessageBox.Show(exception1.Message);
+                MessageBox.Show(exception.Message);
             }
 
 
@@ -174,37 +174,36 @@ namespace com.obvolor.qpauth.view
             this.checkBox1.Checked = false;
 
             this.updateDao.QryForOperIcInfo(this.m_strCurNodeText);
-            string[] textArray1 = new string[6];
-            ListViewItem item1 = null;
+            string[] items = new string[6];
+            ListViewItem item = null;
 
             for (int i = 0; i < this.m_dtCorpIcInfo.Rows.Count; i++) 
             {
-                DataRow row1 = this.m_dtCorpIcInfo.Rows[i];
+                DataRow row = this.m_dtCorpIcInfo.Rows[i];
 
-                textArray1[0] = row1["trade_code"].ToString();
-                textArray1[1] = row1["cop_ems_no"].ToString();
-                textArray1[2] = row1["ems_no"].ToString();
-                textArray1[3] = row1["biz_type"].ToString();
-                textArray1[4] = row1["auth_code"].ToString();
-                textArray1[5] = row1["ALL_OPERATOR"].ToString();
+                items[0] = row["trade_code"].ToString();
+                items[1] = row["cop_ems_no"].ToString();
+                items[2] = row["ems_no"].ToString();
+                items[3] = row["biz_type"].ToString();
+                items[4] = row["auth_code"].ToString();
+                items[5] = row["ALL_OPERATOR"].ToString();
 
-                item1 = new ListViewItem(textArray1);
-                item1.Checked = false;
+                item = new ListViewItem(items);
+                item.Checked = false;
 
-                DataTable table1 = null;
+                DataTable emsNodesDataTable = null;
 
                 if (this.m_strCurNodeText != "") 
                 {
-                    table1 = this.GetEmsNodesDataTable();
+                    emsNodesDataTable = this.GetEmsNodesDataTable();
 
-                    DataRow[] rowArray1 = table1.Select("trade_code ='" + row1["trade_code"].ToString() + "' and synonym_code = '" + row1["synonym_code"].ToString() + "' and cop_ems_no = '" + row1["cop_ems_no"].ToString() + "' and biz_type = '" + row1["biz_type"].ToString() + "'");
-                    int num1 = rowArray1.Length;
+                    DataRow[] rowArray = emsNodesDataTable.Select("trade_code ='" + row["trade_code"].ToString() + "' and synonym_code = '" + row["synonym_code"].ToString() + "' and cop_ems_no = '" + row["cop_ems_no"].ToString() + "' and biz_type = '" + row["biz_type"].ToString() + "'");
 
-                    if (num1 > 0) 
+                    if (rowArray.Length > 0) 
                     {
-                        item1.Checked = true;
+                        item.Checked = true;
 
-                        if (rowArray1[0]["ALL_OPERATOR"].ToString().Equals("1"))
+                        if (rowArray[0]["ALL_OPERATOR"].ToString().Equals("1"))
                         {
                             this.checkBox1.Checked = true;
                         } 
@@ -215,7 +214,7 @@ namespace com.obvolor.qpauth.view
                     }
                 }
 
-                this.m_lvEmsList.Items.Add(item1);
+                this.m_lvEmsList.Items.Add(item);
             }
         }
         private void CfgAgentForm_Load(object sender, EventArgs e) 
@@ -238,29 +237,29 @@ namespace com.obvolor.qpauth.view
         }
         private DataTable GetEmsNodesDataTable() 
         {
-            TreeNode current1 = this.GetCardNode();
-            DataTable table1 = null;
-            DataRow row1 = null;
+            TreeNode cardNode = this.GetCardNode();
+            DataTable table = null;
+            DataRow row = null;
 
-            if ((current1 != null) && (current1.Nodes != null)) 
+            if ((cardNode != null) && (cardNode.Nodes != null)) 
             {
-                table1 = this.m_dtCorpIcInfo.Clone();
+                table = this.m_dtCorpIcInfo.Clone();
 
-                for (int i = 0; i < current1.Nodes.Count; i++) 
+                for (int i = 0; i < cardNode.Nodes.Count; i++) 
                 {
-                    row1 = table1.NewRow();
-                    row1["biz_type"] = ((DataRow)current1.Nodes[i].Tag)["biz_type"];
-                    row1["trade_code"] = ((DataRow)current1.Nodes[i].Tag)["trade_code"];
-                    row1["cop_ems_no"] = ((DataRow)current1.Nodes[i].Tag)["cop_ems_no"];
-                    row1["synonym_code"] = ((DataRow)current1.Nodes[i].Tag)["synonym_code"];
-                    row1["ems_no"] = ((DataRow)current1.Nodes[i].Tag)["ems_no"];
-                    row1["auth_code"] = ((DataRow)current1.Nodes[i].Tag)["auth_code"];
-                    row1["all_operator"] = ((DataRow)current1.Nodes[i].Tag)["all_operator"];
-                    row1["grant_type"] = ((DataRow)current1.Nodes[i].Tag)["grant_type"];
-                    table1.Rows.Add(row1);
+                    row = table.NewRow();
+                    row["biz_type"] = ((DataRow)cardNode.Nodes[i].Tag)["biz_type"];
+                    row["trade_code"] = ((DataRow)cardNode.Nodes[i].Tag)["trade_code"];
+                    row["cop_ems_no"] = ((DataRow)cardNode.Nodes[i].Tag)["cop_ems_no"];
+                    row["synonym_code"] = ((DataRow)cardNode.Nodes[i].Tag)["synonym_code"];
+                    row["ems_no"] = ((DataRow)cardNode.Nodes[i].Tag)["ems_no"];
+                    row["auth_code"] = ((DataRow)cardNode.Nodes[i].Tag)["auth_code"];
+                    row["all_operator"] = ((DataRow)cardNode.Nodes[i].Tag)["all_operator"];
+                    row["grant_type"] = ((DataRow)cardNode.Nodes[i].Tag)["grant_type"];
+                    table.Rows.Add(row);
                 }
             }
-            return table1;
+            return table;
         }
         /// <summary>
         /// 保存并发送按钮
@@ -294,9 +293,9 @@ namespace com.obvolor.qpauth.view
                 MessageBox.Show("发送成功！","结果",MessageBoxButtons.OK,MessageBoxIcon.Information);
                 GlbVarible.iCountSendToWebService++;
             } 
-            catch (Exception exception1) 
+            catch (Exception exception) 
             {
-                MessageBox.Show("发送失败:" + exception1.Message,"结果",MessageBoxButtons.OK,MessageBoxIcon.Warning);
+                MessageBox.Show("发送失败:" + exception.Message,"结果",MessageBoxButtons.OK,MessageBoxIcon.Warning);
             }
         }
 
@@ -335,39 +334,39 @@ namespace com.obvolor.qpauth.view
             {
                 Cursor.Current = Cursors.WaitCursor;
                 
-                ListView.CheckedListViewItemCollection items1 = this.m_lvEmsList.CheckedItems;
+                ListView.CheckedListViewItemCollection checkedItems = this.m_lvEmsList.CheckedItems;
 
-                if ((items1 != null) && (items1.Count > 0)) 
+                if ((checkedItems != null) && (checkedItems.Count > 0)) 
                 {
-                    string[] textArray1 = new string[items1.Count];
-                    TreeNode[] nodeArray1 = new TreeNode[items1.Count];
-                    DataRow row1 = null;
+                    string[] copEmsNos = new string[checkedItems.Count];
+                    TreeNode[] emsNodes = new TreeNode[checkedItems.Count];
+                    DataRow row = null;
                     
-                    for (int num1 = 0; num1 < items1.Count; num1++) 
+                    for (int i = 0; i < checkedItems.Count; i++) 
                     {
-                        textArray1[num1] = items1[num1].SubItems[1].Text.ToString();
-                        nodeArray1[num1] = new TreeNode();
-                        nodeArray1[num1].Text = textArray1[num1];
-                        row1 = this.m_dtCorpIcInfo.Select("trade_code ='" + items1[num1].SubItems[0].Text.ToString() + "' and cop_ems_no = '" + items1[num1].SubItems[1].Text.ToString() + "' and biz_type = '" + items1[num1].SubItems[3].Text.ToString() + "'")[0];
-                        nodeArray1[num1].Tag = row1;
+                        copEmsNos[i] = checkedItems[i].SubItems[1].Text;
+                        emsNodes[i] = new TreeNode();
+                        emsNodes[i].Text = copEmsNos[i];
+                        row = this.m_dtCorpIcInfo.Select("trade_code ='" + checkedItems[i].SubItems[0].Text + "' and cop_ems_no = '" + checkedItems[i].SubItems[1].Text + "' and biz_type = '" + checkedItems[i].SubItems[3].Text + "'")[0];
+                        emsNodes[i].Tag = row;
                     }
                 
-                    TreeNode node1 = this.GetCardNode();
-                    if (node1 != null) 
+                    TreeNode cardNode = this.GetCardNode();
+                    if (cardNode != null) 
                     {
-                        node1.Nodes.Clear();
-                        node1.Nodes.AddRange(nodeArray1);
-                        node1.ExpandAll();
+                        cardNode.Nodes.Clear();
+                        cardNode.Nodes.AddRange(emsNodes);
+                        cardNode.ExpandAll();
                     }
                 } 
                 else 
                 {
                     if ((this.m_tvCard.SelectedNode != null) && (this.m_strCurNodeTag == "OperIc"))
                     {
-                        TreeNode node2 = this.GetCardNode();
-                        if (node2 != null) 
+                        TreeNode cardNode = this.GetCardNode();
+                        if (cardNode != null) 
                         {
-                            node2.Nodes.Clear();
+                            cardNode.Nodes.Clear();
                         }
                     }
                     MessageBox.Show("请先选择手册","提示",MessageBoxButtons.OK,MessageBoxIcon.Information);
@@ -386,9 +385,9 @@ namespace com.obvolor.qpauth.view
         /// <param name="e"></param>
         private void m_btnAllSelect_Click(object sender, EventArgs e)
         {
-            foreach(ListViewItem item1 in this.m_lvEmsList.Items)
+            foreach(ListViewItem item in this.m_lvEmsList.Items)
             {
-                item1.Checked = true;
+                item.Checked = true;
 
             }
         }
@@ -399,22 +398,22 @@ namespace com.obvolor.qpauth.view
         /// <param name="e"></param>
         private void m_btnCancelAll_Click(object sender, EventArgs e)
         {
-            foreach(ListViewItem item1 in this.m_lvEmsList.Items)
+            foreach(ListViewItem item in this.m_lvEmsList.Items)
             {
-                item1.Checked = false;
+                item.Checked = false;
             }
 
         }
         private void m_tvCard_AfterSelect(object sender, TreeViewEventArgs e) 
         {
-            string text1 = this.m_strCurNodeText;
+            string prevNodeText = this.m_strCurNodeText;
 
             if ((this.m_tvCard.SelectedNode.Tag != null) && (this.m_tvCard.SelectedNode.Tag.ToString() == "OperIc")) 
             {
                 this.m_strCurNodeTag = "OperIc";
                 this.m_strCurNodeText = this.m_tvCard.SelectedNode.Text;
 
-                if (text1 != this.m_strCurNodeText) 
+                if (prevNodeText != this.m_strCurNodeText) 
                 {
                     this.LoadListViewData();
                 }
@@ -424,7 +423,7 @@ namespace com.obvolor.qpauth.view
                 this.m_strCurNodeTag = "OperIc";
                 this.m_strCurNodeText = this.m_tvCard.SelectedNode.Parent.Text;
 
-                if (text1 != this.m_strCurNodeText) 
+                if (prevNodeText != this.m_strCurNodeText) 
                 {
                     this.LoadListViewData();
                 }
@@ -462,7 +461,7 @@ namespace com.obvolor.qpauth.view
 
                     if (nodeCard.Nodes!= null)
                     {
-                        DataRow tag1 = null;
+                        DataRow corpRow = null;
                         DataRow drNewRow = null;
                       
                         for(int j = 0; j < nodeCard.Nodes.Count; j++) 
@@ -470,18 +469,18 @@ namespace com.obvolor.qpauth.view
                             nodeAgent = nodeCard.Nodes[j];
                             if (nodeAgent.Tag != null) 
                             {
-                                tag1 = (DataRow)nodeAgent.Tag;
+                                corpRow = (DataRow)nodeAgent.Tag;
 
-                                if ((this.m_dtOperIcInfo.Select("biz_type = '" + tag1["biz_type"].ToString() + "' and trade_code = '" + tag1["trade_code"].ToString() + "' and cop_ems_no = '" + tag1["cop_ems_no"].ToString() + "' and synonym_code = '" + tag1["synonym_code"].ToString() + "' and card_code = '" + nodeCard.Text + "'")).Length == 0) 
+                                if ((this.m_dtOperIcInfo.Select("biz_type = '" + corpRow["biz_type"].ToString() + "' and trade_code = '" + corpRow["trade_code"].ToString() + "' and cop_ems_no = '" + corpRow["cop_ems_no"].ToString() + "' and synonym_code = '" + corpRow["synonym_code"].ToString() + "' and card_code = '" + nodeCard.Text + "'")).Length == 0) 
                                 {
                                     drNewRow = this.m_dtAddOperIcInfo.NewRow();
 
-                                    drNewRow["biz_type"] = tag1["biz_type"];
-                                    drNewRow["trade_code"] = tag1["trade_code"];
-                                    drNewRow["cop_ems_no"] = tag1["cop_ems_no"];
-                                    drNewRow["synonym_code"] = tag1["synonym_code"];
-                                    drNewRow["ems_no"] = tag1["ems_no"];
-                                    drNewRow["auth_code"] = tag1["auth_code"];
+                                    drNewRow["biz_type"] = corpRow["biz_type"];
+                                    drNewRow["trade_code"] = corpRow["trade_code"];
+                                    drNewRow["cop_ems_no"] = corpRow["cop_ems_no"];
+                                    drNewRow["synonym_code"] = corpRow["synonym_code"];
+                                    drNewRow["ems_no"] = corpRow["ems_no"];
+                                    drNewRow["auth_code"] = corpRow["auth_code"];
                                     drNewRow["card_code"] = nodeCard.Text;
  
                                     if (checkBox1.Checked.Equals(true))
@@ -499,9 +498,9 @@ namespace com.obvolor.qpauth.view
                                 {   //remove
 
                                     DataRow dr = this.m_dtOperIcInfo.Select("biz_type = '"
-                                        +tag1["biz_type"].ToString()+ "' and trade_code = '"+tag1["trade_code"].ToString()
-                                        +"' and cop_ems_no = '"+tag1["cop_ems_no"].ToString()
-                                        +"' and synonym_code = '"+tag1["synonym_code"].ToString()+"'"
+                                        +corpRow["biz_type"].ToString()+ "' and trade_code = '"+corpRow["trade_code"].ToString()
+                                        +"' and cop_ems_no = '"+corpRow["cop_ems_no"].ToString()
+                                        +"' and synonym_code = '"+corpRow["synonym_code"].ToString()+"'"
                                         +" and card_code = '"+nodeCard.Text+"'")[0];
                                     this.m_dtOperIcInfo.Rows.Remove(dr);
 
@@ -512,32 +511,32 @@ namespace com.obvolor.qpauth.view
                 }
             }
 
-            string[] text2 = new string[this.m_dtAddOperIcInfo.Rows.Count + this.m_dtOperIcInfo.Rows.Count];
+            string[] sqls = new string[this.m_dtAddOperIcInfo.Rows.Count + this.m_dtOperIcInfo.Rows.Count];
 
-            int num2 = this.m_dtAddOperIcInfo.Rows.Count;
-            DataRow tag;
+            int addCount = this.m_dtAddOperIcInfo.Rows.Count;
+            DataRow operRow;
 
-            for (int num3 = 0; num3 < this.m_dtAddOperIcInfo.Rows.Count; num3++) 
+            for (int i = 0; i < this.m_dtAddOperIcInfo.Rows.Count; i++) 
             {
-                tag = this.m_dtAddOperIcInfo.Rows[num3];
-                text2[num3] = "INSERT INTO OperIcInfo(biz_type, trade_code, cop_ems_no, ems_no, synonym_code, auth_code, card_code,DEAL_FLAG,ALL_OPERATOR) VALUES('" 
-                        + EscapeSql(tag["biz_type"]) + "','" + EscapeSql(tag["trade_code"]) + "','" + EscapeSql(tag["cop_ems_no"]) + "','" 
-                        + EscapeSql(tag["ems_no"]) + "','" + EscapeSql(tag["synonym_code"]) + "','" + EscapeSql(tag["auth_code"])
-                        + "','" + EscapeSql(tag["card_code"]) + "','1','"
-                        + EscapeSql(tag["ALL_OPERATOR"]) +"')";
+                operRow = this.m_dtAddOperIcInfo.Rows[i];
+                sqls[i] = "INSERT INTO OperIcInfo(biz_type, trade_code, cop_ems_no, ems_no, synonym_code, auth_code, card_code,DEAL_FLAG,ALL_OPERATOR) VALUES('" 
+                        + EscapeSql(operRow["biz_type"]) + "','" + EscapeSql(operRow["trade_code"]) + "','" + EscapeSql(operRow["cop_ems_no"]) + "','" 
+                        + EscapeSql(operRow["ems_no"]) + "','" + EscapeSql(operRow["synonym_code"]) + "','" + EscapeSql(operRow["auth_code"])
+                        + "','" + EscapeSql(operRow["card_code"]) + "','1','"
+                        + EscapeSql(operRow["ALL_OPERATOR"]) +"')";
             }           
 
             for (int i = 0; i < this.m_dtOperIcInfo.Rows.Count; i++) 
             {
-                tag = this.m_dtOperIcInfo.Rows[i];
-                text2[num2+i] = "DELETE FROM OperIcInfo " + " WHERE biz_type = '" + EscapeSql(tag["biz_type"]) 
-                    + "' AND trade_code = '" + EscapeSql(tag["trade_code"]) + "' AND cop_ems_no = '" + EscapeSql(tag["cop_ems_no"]) 
-                    + "' AND synonym_code = '" + EscapeSql(tag["synonym_code"]) + "' AND card_code = '" + EscapeSql(tag["card_code"]) + "'";
+                operRow = this.m_dtOperIcInfo.Rows[i];
+                sqls[addCount+i] = "DELETE FROM OperIcInfo " + " WHERE biz_type = '" + EscapeSql(operRow["biz_type"]) 
+                    + "' AND trade_code = '" + EscapeSql(operRow["trade_code"]) + "' AND cop_ems_no = '" + EscapeSql(operRow["cop_ems_no"]) 
+                    + "' AND synonym_code = '" + EscapeSql(operRow["synonym_code"]) + "' AND card_code = '" + EscapeSql(operRow["card_code"]) + "'";
             }
 
             try 
             {
-                updateDao.Update(text2, true);
+                updateDao.Update(sqls, true);
                 m_bHasSave = true;
                 MessageBox.Show("保存成功!","提示",MessageBoxButtons.OK,MessageBoxIcon.Information);
             }
