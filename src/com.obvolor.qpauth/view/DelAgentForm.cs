@@ -167,8 +167,8 @@ namespace com.obvolor.qpauth.view
                 {
                     DataRow row = this.m_dtCorpIcInfo.Rows[i];
                     string[] items = new string[] { row["trade_code"].ToString(), row["cop_ems_no"].ToString(), row["ems_no"].ToString(), row["biz_type"].ToString(), row["auth_code"].ToString(), row["ALL_OPERATOR"].ToString(), row["synonym_code"].ToString() };
-                    ListViewItem item2 = new ListViewItem(items);
-                    this.m_lvEmsList.Items.Add(item2);
+                    ListViewItem item = new ListViewItem(items);
+                    this.m_lvEmsList.Items.Add(item);
                 }
             }
         }
@@ -413,11 +413,11 @@ namespace com.obvolor.qpauth.view
             {
                 if (this.updateDao != null)
                 {
-                    DataSet set = new DataSet();
-                    this.updateDao.QryForCorpIcInfo(set);
-                    this.m_dtCorpIcInfo = set.Tables[0];
-                    DataSet set2 = this.updateDao.QryForOperDelIcInfo("");
-                    this.m_dtOperDelIcInfo = set2.Tables[0];
+                    DataSet corpSet = new DataSet();
+                    this.updateDao.QryForCorpIcInfo(corpSet);
+                    this.m_dtCorpIcInfo = corpSet.Tables[0];
+                    DataSet operDelSet = this.updateDao.QryForOperDelIcInfo("");
+                    this.m_dtOperDelIcInfo = operDelSet.Tables[0];
                     this.m_dtAddOperIcInfo = this.m_dtOperDelIcInfo.Clone();
                     this.m_dtAddOperIcInfo.Rows.Clear();
                 }
@@ -454,15 +454,15 @@ namespace com.obvolor.qpauth.view
                 DataTable table = this.updateDao.QryForIcCardInfo().Tables[0];
                 for (int i = 0; i < table.Rows.Count; i++)
                 {
-                    string str = table.Rows[i]["card_code"].ToString();
-                    this.lbxToAssign.Items.Add(str);
+                    string cardCode = table.Rows[i]["card_code"].ToString();
+                    this.lbxToAssign.Items.Add(cardCode);
                 }
                 for (int j = 0; j < table.Rows.Count; j++)
                 {
-                    string str2 = table.Rows[j]["card_code"].ToString();
-                    if (this.m_dtOperDelIcInfo.Select("card_code='" + EscapeQuotes(str2) + "' and cop_ems_no ='" + EscapeQuotes(this.strCOP_EMS_NO) + "'").Length != 0)
+                    string cardCode = table.Rows[j]["card_code"].ToString();
+                    if (this.m_dtOperDelIcInfo.Select("card_code='" + EscapeQuotes(cardCode) + "' and cop_ems_no ='" + EscapeQuotes(this.strCOP_EMS_NO) + "'").Length != 0)
                     {
-                        this.lbxAssigned.Items.Add(str2);
+                        this.lbxAssigned.Items.Add(cardCode);
                     }
                 }
             }
@@ -570,11 +570,11 @@ namespace com.obvolor.qpauth.view
                 sqlList[i + 1] = "insert into OperDelIcInfo (biz_type, trade_code, cop_ems_no, ems_no, synonym_code, auth_code, card_code,DEAL_FLAG,ALL_OPERATOR) VALUES('" + EscapeQuotes(this.m_itemCurEms.SubItems[3].Text) + "','" + EscapeQuotes(this.m_itemCurEms.SubItems[0].Text) + "','" + EscapeQuotes(this.m_itemCurEms.SubItems[1].Text) + "','" + EscapeQuotes(this.m_itemCurEms.SubItems[2].Text) + "','" + EscapeQuotes(this.m_itemCurEms.SubItems[6].Text) + "','" + EscapeQuotes(this.m_itemCurEms.SubItems[4].Text) + "','" + EscapeQuotes(this.lbxAssigned.Items[i].ToString()) + "','3','0')";
             }
             this.updateDao.Update(sqlList, true);
-            DataSet set = new DataSet();
-            this.updateDao.QryForCorpIcInfo(set);
-            this.m_dtCorpIcInfo = set.Tables[0];
-            DataSet set2 = this.updateDao.QryForOperDelIcInfo("");
-            this.m_dtOperDelIcInfo = set2.Tables[0];
+            DataSet corpSet = new DataSet();
+            this.updateDao.QryForCorpIcInfo(corpSet);
+            this.m_dtCorpIcInfo = corpSet.Tables[0];
+            DataSet operDelSet = this.updateDao.QryForOperDelIcInfo("");
+            this.m_dtOperDelIcInfo = operDelSet.Tables[0];
             this.m_dtAddOperIcInfo = this.m_dtOperDelIcInfo.Clone();
             this.m_dtAddOperIcInfo.Rows.Clear();
             this.iHasChanged = 0;
@@ -626,16 +626,16 @@ namespace com.obvolor.qpauth.view
 
         private void btnSearch_Click(object sender, EventArgs e)
         {
-            string text = this.txtEMS_NO.Text.Trim();
-            string str2 = this.txtCOP_EMS_NO.Text.Trim();
+            string emsNo = this.txtEMS_NO.Text.Trim();
+            string copEmsNo = this.txtCOP_EMS_NO.Text.Trim();
             if (this.updateDao != null)
             {
                 this.m_lvEmsList.Items.Clear();
-                foreach (DataRow row in this.m_dtCorpIcInfo.Select("ems_no like '%" + EscapeQuotes(text) + "%' and cop_ems_no like '%" + EscapeQuotes(str2) + "%'"))
+                foreach (DataRow row in this.m_dtCorpIcInfo.Select("ems_no like '%" + EscapeQuotes(emsNo) + "%' and cop_ems_no like '%" + EscapeQuotes(copEmsNo) + "%'"))
                 {
                     string[] items = new string[] { row["trade_code"].ToString(), row["cop_ems_no"].ToString(), row["ems_no"].ToString(), row["biz_type"].ToString(), row["auth_code"].ToString(), row["ALL_OPERATOR"].ToString(), row["synonym_code"].ToString() };
-                    ListViewItem item2 = new ListViewItem(items);
-                    this.m_lvEmsList.Items.Add(item2);
+                    ListViewItem item = new ListViewItem(items);
+                    this.m_lvEmsList.Items.Add(item);
                 }
             }
         }
