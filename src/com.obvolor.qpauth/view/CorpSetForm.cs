@@ -52,8 +52,8 @@ namespace com.obvolor.qpauth.view
 		private System.Windows.Forms.Button btnEdit;
 		private System.Windows.Forms.DataGridTextBoxColumn colBIZ_TYPE;
 		private System.Windows.Forms.DataGridTextBoxColumn colTRADE_CODE;
-		private System.Windows.Forms.DataGridTextBoxColumn colCOP_EMS_NO;
 		private System.Windows.Forms.DataGridTextBoxColumn colEMS_NO;
+		private System.Windows.Forms.DataGridTextBoxColumn colCOP_EMS_NO;
 		private System.Windows.Forms.DataGridTextBoxColumn colAUTH_CODE;
 		private System.Windows.Forms.DataGridTextBoxColumn colDEAL_FLAG;
 		private System.Windows.Forms.DataGridTextBoxColumn colALL_OPERATOR;
@@ -127,8 +127,8 @@ namespace com.obvolor.qpauth.view
 			this.btnEdit = new System.Windows.Forms.Button();
 			this.colBIZ_TYPE = new System.Windows.Forms.DataGridTextBoxColumn();
 			this.colTRADE_CODE = new System.Windows.Forms.DataGridTextBoxColumn();
-			this.colCOP_EMS_NO = new System.Windows.Forms.DataGridTextBoxColumn();
 			this.colEMS_NO = new System.Windows.Forms.DataGridTextBoxColumn();
+			this.colCOP_EMS_NO = new System.Windows.Forms.DataGridTextBoxColumn();
 			this.colAUTH_CODE = new System.Windows.Forms.DataGridTextBoxColumn();
 			this.colDEAL_FLAG = new System.Windows.Forms.DataGridTextBoxColumn();
 			this.colALL_OPERATOR = new System.Windows.Forms.DataGridTextBoxColumn();
@@ -375,23 +375,23 @@ namespace com.obvolor.qpauth.view
 			this.colTRADE_CODE.NullText = "";
 			this.colTRADE_CODE.Width = 75;
 			// 
-			// colCOP_EMS_NO
-			// 
-			this.colCOP_EMS_NO.Format = "";
-			this.colCOP_EMS_NO.FormatInfo = null;
-			this.colCOP_EMS_NO.HeaderText = "手册号";
-			this.colCOP_EMS_NO.MappingName = "EMS_NO";
-			this.colCOP_EMS_NO.NullText = "";
-			this.colCOP_EMS_NO.Width = 75;
-			// 
 			// colEMS_NO
 			// 
 			this.colEMS_NO.Format = "";
 			this.colEMS_NO.FormatInfo = null;
-			this.colEMS_NO.HeaderText = "企业内部编号";
-			this.colEMS_NO.MappingName = "COP_EMS_NO";
+			this.colEMS_NO.HeaderText = "手册号";
+			this.colEMS_NO.MappingName = "EMS_NO";
 			this.colEMS_NO.NullText = "";
 			this.colEMS_NO.Width = 75;
+			// 
+			// colCOP_EMS_NO
+			// 
+			this.colCOP_EMS_NO.Format = "";
+			this.colCOP_EMS_NO.FormatInfo = null;
+			this.colCOP_EMS_NO.HeaderText = "企业内部编号";
+			this.colCOP_EMS_NO.MappingName = "COP_EMS_NO";
+			this.colCOP_EMS_NO.NullText = "";
+			this.colCOP_EMS_NO.Width = 75;
 			// 
 			// colAUTH_CODE
 			// 
@@ -492,8 +492,8 @@ namespace com.obvolor.qpauth.view
 			this.dataGridTableStyle1.GridColumnStyles.AddRange(new System.Windows.Forms.DataGridColumnStyle[] {
 																																					this.colBIZ_TYPE,
 																																					this.colTRADE_CODE,
-																																					this.colEMS_NO,
 																																					this.colCOP_EMS_NO,
+																																					this.colEMS_NO,
 																																					this.colSYNONYM_CODE,
 																																					this.colAUTH_CODE,
 																																					this.colGRANT_TYPE,
