@@ -808,30 +808,28 @@ namespace com.obvolor.qpauth.view
 					throw new Exception("加签失败，" + result.strInfo);
 				empInfo.signData = enterpriseSignData;
 				byte[] byteArr = service.getEmsDownLoadAuth(empInfo.manualNo, empInfo.downType, empInfo.tradeCode, empInfo.icCode, empInfo.gno, empInfo.questTime, empInfo.certNo, empInfo.signData);
-				string xmlStr = string.Empty;
-				string strtemp = this.m_objPara.SystemService.GetUtilityHandler().GetCommunicationManager().UnGZipBytes(byteArr,"UTF-8");
-				string temp = strtemp;
-				strtemp = strtemp.Trim();
-				int startIdx = strtemp.IndexOf("<GetAuthInfoResponse>");
-				strtemp = strtemp.Substring(startIdx+21);
-				int endIdx = strtemp.IndexOf("</GetAuthInfoResponse>");
-				strtemp = strtemp.Substring(0, endIdx);
+				string authInfo = this.m_objPara.SystemService.GetUtilityHandler().GetCommunicationManager().UnGZipBytes(byteArr,"UTF-8");
+				string reply = authInfo;
+				authInfo = authInfo.Trim();
+				int startIdx = authInfo.IndexOf("<GetAuthInfoResponse>");
+				authInfo = authInfo.Substring(startIdx+21);
+				int endIdx = authInfo.IndexOf("</GetAuthInfoResponse>");
+				authInfo = authInfo.Substring(0, endIdx);
 
-				if(strtemp.Length==0)
+				if(authInfo.Length==0)
 				{
 					XmlDocument xml = new XmlDocument();
 					xml.XmlResolver = null;
-					xml.LoadXml(temp);
+					xml.LoadXml(reply);
 					string content = xml.DocumentElement.SelectSingleNode("//ResultInfo").InnerText;
 					throw new Exception(content);
 				}
-				xmlStr = strtemp;
 
 
-				XmlDocument xml1 = new XmlDocument();
-				xml1.XmlResolver = null;
-				xml1.LoadXml(xmlStr);
-				foreach(XmlNode nd in xml1.ChildNodes)
+				XmlDocument authXml = new XmlDocument();
+				authXml.XmlResolver = null;
+				authXml.LoadXml(authInfo);
+				foreach(XmlNode nd in authXml.ChildNodes)
 				{
 					foreach(XmlNode node in nd.ChildNodes)
 					{
@@ -868,8 +866,7 @@ namespace com.obvolor.qpauth.view
 			com.obvolor.eportca.interfacedefination.IEPortCA ca;
 			if(GlbVarible.CAService == null)
 			{
-				com.obvolor.eportca.EPortCA caClient = new com.obvolor.eportca.EPortCA();
-				ca = caClient;
+				ca = new com.obvolor.eportca.EPortCA();
 				ca.Init();
 			}
 			else
