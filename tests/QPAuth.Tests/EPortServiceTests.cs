@@ -30,7 +30,7 @@ namespace QPAuth.Tests
                 bool syncAfterFailedGet = true;
                 ui.Answering(() => Ui.Toolbar(main, "获取内部编号"), onDialog: dialog =>
                 {
-                    Button get = Ui.Find<Button>(dialog, "btnOK");
+                    Button get = Ui.Find<Button>(dialog, "btnGetAuth");
                     get.PerformClick();
                     Ui.Find<TextBox>(dialog, "txtEms_No").Text = "B12345678901";
                     get.PerformClick();

@@ -17,7 +17,7 @@ namespace com.obvolor.qpauth.view
 		/// <summary>
 		/// 获取
 		/// </summary>
-		private System.Windows.Forms.Button btnOK;
+		private System.Windows.Forms.Button btnGetAuth;
 		/// <summary>
 		/// 关闭
 		/// </summary>
@@ -82,7 +82,7 @@ namespace com.obvolor.qpauth.view
             this.label2 = new System.Windows.Forms.Label();
             this.txtEms_No = new System.Windows.Forms.TextBox();
             this.label1 = new System.Windows.Forms.Label();
-            this.btnOK = new System.Windows.Forms.Button();
+            this.btnGetAuth = new System.Windows.Forms.Button();
             this.btnCancel = new System.Windows.Forms.Button();
             this.dataSet1 = new System.Data.DataSet();
             this.corpIcInfo = new System.Data.DataTable();
@@ -160,14 +160,14 @@ namespace com.obvolor.qpauth.view
             this.label1.TabIndex = 0;
             this.label1.Text = "备案手册编号";
             // 
-            // btnOK
+            // btnGetAuth
             // 
-            this.btnOK.Location = new System.Drawing.Point(416, 32);
-            this.btnOK.Name = "btnOK";
-            this.btnOK.Size = new System.Drawing.Size(72, 23);
-            this.btnOK.TabIndex = 9;
-            this.btnOK.Text = "获取";
-            this.btnOK.Click += new System.EventHandler(this.btnOK_Click);
+            this.btnGetAuth.Location = new System.Drawing.Point(416, 32);
+            this.btnGetAuth.Name = "btnGetAuth";
+            this.btnGetAuth.Size = new System.Drawing.Size(72, 23);
+            this.btnGetAuth.TabIndex = 9;
+            this.btnGetAuth.Text = "获取";
+            this.btnGetAuth.Click += new System.EventHandler(this.btnGetAuth_Click);
             // 
             // btnCancel
             // 
@@ -194,7 +194,7 @@ namespace com.obvolor.qpauth.view
             // 
             this.groupBox2.Controls.Add(this.txtTrade_Code);
             this.groupBox2.Controls.Add(this.label3);
-            this.groupBox2.Controls.Add(this.btnOK);
+            this.groupBox2.Controls.Add(this.btnGetAuth);
             this.groupBox2.Controls.Add(this.label1);
             this.groupBox2.Controls.Add(this.txtEms_No);
             this.groupBox2.Location = new System.Drawing.Point(8, 8);
@@ -245,7 +245,7 @@ namespace com.obvolor.qpauth.view
             this.ShowInTaskbar = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "企业内部编号获取";
-            this.Load += new System.EventHandler(this.CorpSetForm_Load);
+            this.Load += new System.EventHandler(this.getEmsDownLoadAuthForm_Load);
             this.groupBox1.ResumeLayout(false);
             ((System.ComponentModel.ISupportInitialize)(this.dataSet1)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.corpIcInfo)).EndInit();
@@ -313,7 +313,7 @@ namespace com.obvolor.qpauth.view
 		/// </summary>
 		/// <param name="sender"></param>
 		/// <param name="e"></param>
-		private void btnOK_Click(object sender, System.EventArgs e)
+		private void btnGetAuth_Click(object sender, System.EventArgs e)
 		{
             if (txtEms_No.Text.Trim() == "")
             {
@@ -404,7 +404,7 @@ namespace com.obvolor.qpauth.view
 		/// </summary>
 		/// <param name="sender"></param>
 		/// <param name="e"></param>
-		private void CorpSetForm_Load(object sender, System.EventArgs e)
+		private void getEmsDownLoadAuthForm_Load(object sender, System.EventArgs e)
 		{
             updateDao = new UpdateDao(GlbVarible.dbConnstr);
 		}
