@@ -456,7 +456,7 @@ namespace com.obvolor.qpauth.view
         /// <returns></returns>
         public System.Collections.ArrayList getEmsAuth(String ICCode, String ManualNo)
         {
-            com.obvolor.qpauth.ParaDown.ParaDownService ParaDownService = new com.obvolor.qpauth.ParaDown.ParaDownService(GlbVarible.ParaDownService);
+            com.obvolor.qpauth.ParaDown.ParaDownService paraDown = new com.obvolor.qpauth.ParaDown.ParaDownService(GlbVarible.ParaDownService);
             System.Collections.ArrayList returnCollection = new System.Collections.ArrayList(3);
 
             m_objPara.SystemService.GetUtilityHandler().GetCommunicationManager().RefeshService();
@@ -464,7 +464,7 @@ namespace com.obvolor.qpauth.view
             string IP;
             if (GlbVarible.AutoAssignPara == "true")
             {
-                IP = ParaDownService.getParameter().validateIp;
+                IP = paraDown.getParameter().validateIp;
             }
             else
             {
@@ -479,9 +479,9 @@ namespace com.obvolor.qpauth.view
             try
             {
                 m_objPara.EPortCAService.Init();
-                com.obvolor.eportca.Result resultEsp3 = m_objPara.EPortCAService.AchieveCALink(new String[] { "VERIFYPASSWD", m_objPara.ICCardPassWord });
+                m_objPara.EPortCAService.AchieveCALink(new String[] { "VERIFYPASSWD", m_objPara.ICCardPassWord });
 
-                com.obvolor.qpauth.DCAProxy.DCAProxyService dropService = new com.obvolor.qpauth.DCAProxy.DCAProxyService(IP);
+                com.obvolor.qpauth.DCAProxy.DCAProxyService service = new com.obvolor.qpauth.DCAProxy.DCAProxyService(IP);
                 
                 com.obvolor.qpauth.DCAProxy.EmsDataInfo authParam = new com.obvolor.qpauth.DCAProxy.EmsDataInfo();
 
@@ -493,46 +493,44 @@ namespace com.obvolor.qpauth.view
                 authParam.icCode = ICCode;
                 authParam.certNo = "";
                 authParam.manualNo = ManualNo;
-                com.obvolor.eportca.Result resultEsp1 = m_objPara.EPortCAService.AchieveCALink(new String[] { "GETUNITINFOCERT" });
-                if (resultEsp1.blnSucced.Equals(true))
+                com.obvolor.eportca.Result certResult = m_objPara.EPortCAService.AchieveCALink(new String[] { "GETUNITINFOCERT" });
+                if (certResult.blnSucced.Equals(true))
                 {
-                    authParam.certNo = resultEsp1.strInfo;
+                    authParam.certNo = certResult.strInfo;
                 }
                 else
                 {
-                    throw new Exception("获取证书号失败," + resultEsp1.strInfo);
+                    throw new Exception("获取证书号失败," + certResult.strInfo);
                 }
 
                 //CA加签
-                string singString = "";
+                string signData = "";
 
-                string signS = authParam.manualNo + "||" + authParam.questTime;
-                com.obvolor.eportca.Result resultEsp = m_objPara.EPortCAService.AchieveCALink(new String[] { "SIGNDATA", "TRUE", m_objPara.ICCardPassWord, signS });
-                if (resultEsp.blnSucced)
+                string signString = authParam.manualNo + "||" + authParam.questTime;
+                com.obvolor.eportca.Result signResult = m_objPara.EPortCAService.AchieveCALink(new String[] { "SIGNDATA", "TRUE", m_objPara.ICCardPassWord, signString });
+                if (signResult.blnSucced)
                 {
-                    singString = resultEsp.strInfo;
+                    signData = signResult.strInfo;
                 }
                 else
                 {
-                    throw new Exception("加签失败，" + resultEsp.strInfo);
+                    throw new Exception("加签失败，" + signResult.strInfo);
                 }
 
-                authParam.signData = singString;
+                authParam.signData = signData;
 
 
                 byte[] retBytes;
-                String returnInfo;
-                retBytes = dropService.getEmsDownLoadAuth(authParam.manualNo, authParam.downType, authParam.tradeCode, authParam.icCode, authParam.gno, authParam.questTime, authParam.certNo, authParam.signData);
+                retBytes = service.getEmsDownLoadAuth(authParam.manualNo, authParam.downType, authParam.tradeCode, authParam.icCode, authParam.gno, authParam.questTime, authParam.certNo, authParam.signData);
 
-                returnInfo = string.Empty;
 
                 String retInfo = m_objPara.SystemService.GetUtilityHandler().GetCommunicationManager().UnGZipBytes(retBytes, "UTF-8");
                 string xmlInfo = retInfo;
                 retInfo = retInfo.Trim();
-                int p1 = retInfo.IndexOf("<GetAuthInfoResponse>");
-                retInfo = retInfo.Substring(p1 + 21);
-                int p2 = retInfo.IndexOf("</GetAuthInfoResponse>");
-                retInfo = retInfo.Substring(0, p2);
+                int startIdx = retInfo.IndexOf("<GetAuthInfoResponse>");
+                retInfo = retInfo.Substring(startIdx + 21);
+                int endIdx = retInfo.IndexOf("</GetAuthInfoResponse>");
+                retInfo = retInfo.Substring(0, endIdx);
 
                 if (retInfo.Length == 0)
                 {
@@ -542,14 +540,13 @@ namespace com.obvolor.qpauth.view
                     string errMsg = doc.DocumentElement.SelectSingleNode("//ResultInfo").InnerText;
                     throw new Exception(errMsg);
                 }
-                returnInfo = retInfo;
 
                 System.Xml.XmlDocument xmlDoc = new System.Xml.XmlDocument();
                 xmlDoc.XmlResolver = null;
-                xmlDoc.LoadXml(returnInfo);
-                foreach (System.Xml.XmlNode node1 in xmlDoc.ChildNodes)
+                xmlDoc.LoadXml(retInfo);
+                foreach (System.Xml.XmlNode authNode in xmlDoc.ChildNodes)
                 {
-                    foreach (System.Xml.XmlNode node in node1.ChildNodes)
+                    foreach (System.Xml.XmlNode node in authNode.ChildNodes)
                     {
                         switch (node.Name)
                         {
