@@ -1026,8 +1026,8 @@ namespace com.obvolor.qpauth.view
 					try
 					{
 						BindingManagerBase grid = this.dataGrid1.BindingContext[this.dataGrid1.DataSource,this.dataGrid1.DataMember];
-						DataRow row2 = ((DataRowView)grid.Current).Row;
-						row2.Delete();
+						DataRow currentRow = ((DataRowView)grid.Current).Row;
+						currentRow.Delete();
 					}
 					catch(Exception ex)
 					{
