@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Data;
 using System.Xml;
-using System.IO;
 
 using com.obvolor.qpauth.dao;
 using com.obvolor.qpauth.bll;

@@ -5,7 +5,6 @@ namespace com.obvolor.qpauth.view
     using System.Data;
 	using com.obvolor.qpauth.bll;
 	using com.obvolor.qpauth.dao;
-	using System.IO;
 
 	/// <summary>
 	/// 通用赋权窗体界面
@@ -522,7 +521,6 @@ namespace com.obvolor.qpauth.view
 
                 byte[] retBytes;
                 retBytes = service.getEmsDownLoadAuth(authParam.manualNo, authParam.downType, authParam.tradeCode, authParam.icCode, authParam.gno, authParam.questTime, authParam.certNo, authParam.signData);
-
 
                 String retInfo = m_objPara.SystemService.GetUtilityHandler().GetCommunicationManager().UnGZipBytes(retBytes, "UTF-8");
                 string xmlInfo = retInfo;
