@@ -183,9 +183,14 @@ namespace QPAuth.Tests
                 Assert.Equal(3, rows.Rows.Count);
                 Assert.Equal(new object[] { "COP-C03", "3201980099" }, rows.Rows[2].ItemArray);
 
+                ui.RefuseInserts("CorpIcInfo", true);
+                ui.Answering(() => Ui.Call(main, "m_btnDownLoad_Click", null, EventArgs.Empty));
+                Assert.Contains("disk is full", ui.Messages[1]);
+                ui.RefuseInserts("CorpIcInfo", false);
+
                 ui.Setting("TRADE_CODE", "0000000000");
                 ui.Answering(() => Ui.Call(main, "m_btnDownLoad_Click", null, EventArgs.Empty));
-                Assert.Equal("下载失败!", ui.Messages[1]);
+                Assert.Equal("下载失败!", ui.Messages[2]);
                 Assert.Equal(3, ui.Rows("SELECT * FROM CorpIcInfo").Rows.Count);
             }
         }

@@ -1,5 +1,8 @@
 using System.Data;
+using System.IO;
 using System.Windows.Forms;
+using com.obvolor.eportca;
+using com.obvolor.eportca.interfacedefination;
 using com.obvolor.qpauth.view;
 using Xunit;
 
@@ -63,6 +66,28 @@ namespace QPAuth.Tests
                     Assert.False(form.Visible);
                 }
                 Assert.Equal(new[] { "IC卡密码验证失败！", "IC卡密码验证失败！" }, ui.Messages.ToArray());
+
+                UnreadableCard card = new UnreadableCard();
+                ui.Answering(() => Ui.Show(new LoadAgentForm(card, ui.Dir)));
+                ui.Answering(() => Ui.Show(new SetAgentForm(card, ui.Dir)));
+                ui.Answering(() => Ui.Show(new DelAgentForm(card, ui.Dir)));
+                Assert.Equal(0, card.Open);
+            }
+        }
+
+        /// <summary>A card the reader opens but cannot verify a password on.</summary>
+        private class UnreadableCard : IEPortCA
+        {
+            public int Open;
+
+            public void Init() { this.Open++; }
+
+            public void release() { this.Open--; }
+
+            public Result AchieveCALink(string[] command)
+            {
+                if (command[0] == "VERIFYPASSWD") throw new IOException("读卡器无响应");
+                return new Result { blnSucced = true, strInfo = "1" };
             }
         }
 
@@ -85,6 +110,10 @@ namespace QPAuth.Tests
 
                 list.Items[1].Checked = true;
                 Ui.Find<CheckBox>(form, "checkBox1").Checked = true;
+                ui.RefuseInserts("OperIcInfo", true);
+                ui.Answering(() => Ui.Find<Button>(form, "m_btnApply").PerformClick());
+                Assert.Equal(new[] { "更新失败!" }, ui.Messages.ToArray());
+                ui.RefuseInserts("OperIcInfo", false);
                 ui.Answering(() => Ui.Find<Button>(form, "m_btnApply").PerformClick());
 
                 DataTable rows = ui.Rows("SELECT cop_ems_no, deal_flag, all_operator FROM OperIcInfo WHERE card_code = '8930000011111'");

@@ -48,6 +48,7 @@ namespace QPAuth.Tests
                 form = Ui.Show(new CorpSetForm());
                 ui.Answering(() => Ui.Find<Button>(form, "btnDel").PerformClick(), DialogResult.Yes);
                 Assert.Equal(4, ui.Messages.Count);
+                Ui.Find<Button>(form, "btnEdit").PerformClick();
                 Assert.Empty(ui.Rows("SELECT * FROM CorpIcInfo").Rows);
             }
         }
@@ -159,9 +160,12 @@ namespace QPAuth.Tests
                 Ui.Find<Button>(form, "m_btnApply").PerformClick();
                 Assert.Equal("COP-B02", tree.Nodes[0].Nodes[1].Nodes[0].Text);
 
+                ui.RefuseInserts("OperIcInfo", true);
+                ui.Answering(() => Ui.Find<Button>(form, "m_btnSaveUp").PerformClick());
+                ui.RefuseInserts("OperIcInfo", false);
                 ui.Answering(() => Ui.Find<Button>(form, "m_btnSaveNoUp").PerformClick());
                 ui.Answering(() => Ui.Find<Button>(form, "m_btnSaveNoUp").PerformClick());
-                Assert.Equal(new[] { "保存成功!", "已经保存!" }, ui.Messages.ToArray());
+                Assert.Equal(new[] { "保存失败!", "保存成功!", "已经保存!" }, ui.Messages.ToArray());
                 DataTable rows = ui.Rows("SELECT card_code, cop_ems_no, deal_flag FROM OperIcInfo ORDER BY card_code");
                 Assert.Equal(2, rows.Rows.Count);
                 Assert.Equal(new object[] { "8930000022222", "COP-B02", "1" }, rows.Rows[1].ItemArray);

@@ -100,6 +100,12 @@ namespace QPAuth.Tests
                 Assert.Equal(new[] { "数据库连接或者WebService不可用，请重新配置！" }, ui.Messages.ToArray());
                 Ui.Show(main);
                 Assert.Equal(2, Ui.Find<TreeView>(main, "m_tvCard").Nodes[0].Nodes.Count);
+
+                ui.Setting("Database", "no/such/folder/QPAuth.db");
+                Form cfg = null;
+                ui.Answering(() => cfg = new CfgAgentForm(), onDialog: dialog => dialog.Close());
+                ui.Answering(() => Ui.Show(cfg));
+                Assert.Empty(Ui.Find<ListView>(cfg, "m_lvEmsList").Items);
             }
         }
 

@@ -61,6 +61,12 @@ namespace QPAuth.Tests
                 "INSERT INTO OperIcInfo VALUES('1','3201960001','COP-A01','B12345678901','3201980099','101','8930000011111','1','0')" }, true);
         }
 
+        /// <summary>Makes the database refuse new rows of table, as a full disk would, or take them again.</summary>
+        public void RefuseInserts(string table, bool refuse)
+        {
+            this.Dao.Update(refuse ? "CREATE TRIGGER refuse BEFORE INSERT ON " + table + " BEGIN SELECT RAISE(ABORT, 'database or disk is full'); END" : "DROP TRIGGER refuse");
+        }
+
         public void Setting(string key, string value)
         {
             string ini = Path.Combine(this.Dir, "QPAuth.ini");

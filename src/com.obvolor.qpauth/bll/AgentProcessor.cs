@@ -12,10 +12,11 @@ namespace com.obvolor.qpauth.bll
 	{
 		/// <summary>
 		/// 从服务下载委托给本报关行（GlbVarible.TRADE_CODE）的手册写入 CorpIcInfo；replace 为真时先清空本地手册。
-		/// 服务没有手册或不可用时返回 false
+		/// 服务没有手册或不可用时返回 false；写入本地数据库失败时抛出异常
 		/// </summary>
 		public bool DownAgentSetting(bool replace)
 		{
+			ArrayList sqls = new ArrayList();
 			try
 			{
 				XmlDocument doc = new XmlDocument();
@@ -26,7 +27,6 @@ namespace com.obvolor.qpauth.bll
 				{
 					return false;
 				}
-				ArrayList sqls = new ArrayList();
 				if (replace)
 				{
 					sqls.Add("DELETE FROM CorpIcInfo");
@@ -41,13 +41,13 @@ namespace com.obvolor.qpauth.bll
 					sqls.Add(string.Format("DELETE FROM CorpIcInfo WHERE trade_code = '{1}' AND cop_ems_no = '{2}'", values));
 					sqls.Add(string.Format("INSERT INTO CorpIcInfo(biz_type,trade_code,cop_ems_no,synonym_code,ems_no,auth_code,all_operator,grant_type) VALUES('{0}','{1}','{2}','{3}','{4}','{5}','0','1')", values));
 				}
-				new UpdateDao(GlbVarible.dbConnstr).Update((string[])sqls.ToArray(typeof(string)), true);
-				return true;
 			}
 			catch (Exception)
 			{
 				return false;
 			}
+			new UpdateDao(GlbVarible.dbConnstr).Update((string[])sqls.ToArray(typeof(string)), true);
+			return true;
 		}
 	}
 }

@@ -29,9 +29,15 @@ namespace com.obvolor.qpauth.bll
 			{
 				IEPortCA ca = CAService == null ? new EPortCA() : CAService;
 				ca.Init();
-				Result result = ca.AchieveCALink(new string[] { "ISPRIVCARD" });
-				ca.release();
-				return result.blnSucced && result.strInfo == "1";
+				try
+				{
+					Result result = ca.AchieveCALink(new string[] { "ISPRIVCARD" });
+					return result.blnSucced && result.strInfo == "1";
+				}
+				finally
+				{
+					ca.release();
+				}
 			}
 		}
 

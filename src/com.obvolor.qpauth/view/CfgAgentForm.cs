@@ -170,6 +170,10 @@ namespace com.obvolor.qpauth.view
         }
         private void LoadListViewData() 
         {
+            if (this.updateDao == null || this.m_dtCorpIcInfo == null)
+            {
+                return;
+            }
             this.m_lvEmsList.Items.Clear();
             this.checkBox1.Checked = false;
 
@@ -274,7 +278,10 @@ namespace com.obvolor.qpauth.view
             this.DoSaveToDb();
 
             //发送
-            this.SendMessage();
+            if (this.m_bHasSave)
+            {
+                this.SendMessage();
+            }
 
             Cursor.Current = Cursors.Default;
         }
@@ -453,6 +460,7 @@ namespace com.obvolor.qpauth.view
 
             TreeNode nodeCard = null;
             TreeNode nodeAgent = null;
+            DataTable savedOperIcInfo = this.m_dtOperIcInfo.Copy();
             if (this.m_tvCard.Nodes[0].Nodes!=null)
             {
                 for(int i = 0; i < this.m_tvCard.Nodes[0].Nodes.Count; i++) 
@@ -542,6 +550,9 @@ namespace com.obvolor.qpauth.view
             }
             catch 
             {
+                //未保存：恢复内存中的授权关系，以便重试
+                this.m_dtOperIcInfo = savedOperIcInfo;
+                this.m_dtAddOperIcInfo.Rows.Clear();
                 MessageBox.Show("保存失败!","结果",MessageBoxButtons.OK,MessageBoxIcon.Warning);
             }            
         }        

@@ -951,6 +951,10 @@ namespace com.obvolor.qpauth.view
 		private void btnEdit_Click(object sender, System.EventArgs e)
 		{
 			BindingManagerBase grid = this.dataGrid1.BindingContext[this.dataGrid1.DataSource,this.dataGrid1.DataMember];
+			if(grid.Count == 0)
+			{
+				return;
+			}
 			DataRow row = ((DataRowView)grid.Current).Row;
 			if(this.txtTRADE_CODE.Text.Trim()=="")
 			{

@@ -89,14 +89,26 @@ namespace com.obvolor.qpauth.view
                 {
                     com.obvolor.eportca.interfacedefination.IEPortCA caService = bll.GlbVarible.CAService;
                     caService.Init();
-                    result = caService.AchieveCALink(new string[] { "VERIFYPASSWD", pwd });
-                    caService.release();
+                    try
+                    {
+                        result = caService.AchieveCALink(new string[] { "VERIFYPASSWD", pwd });
+                    }
+                    finally
+                    {
+                        caService.release();
+                    }
                     return result.blnSucced;
                 }
                 EPortCA ca = new EPortCA();
                 ca.Init();
-                result = ca.AchieveCALink(new string[] { "VERIFYPASSWD", pwd });
-                ca.release();
+                try
+                {
+                    result = ca.AchieveCALink(new string[] { "VERIFYPASSWD", pwd });
+                }
+                finally
+                {
+                    ca.release();
+                }
                 return result.blnSucced;
             }
             catch (Exception exception)

@@ -204,15 +204,27 @@ namespace com.obvolor.qpauth.view
                 {
                     EPortCA ca = new EPortCA();
                     ca.Init();
-                    com.obvolor.eportca.Result result = ca.AchieveCALink(new string[] { "VERIFYPASSWD", pwd });
-                    ca.release();
-                    return result.blnSucced;
+                    try
+                    {
+                        com.obvolor.eportca.Result result = ca.AchieveCALink(new string[] { "VERIFYPASSWD", pwd });
+                        return result.blnSucced;
+                    }
+                    finally
+                    {
+                        ca.release();
+                    }
                 }
                 IEPortCA service = GlbVarible.CAService;
                 service.Init();
-                com.obvolor.eportca.Result serviceResult = service.AchieveCALink(new string[] { "VERIFYPASSWD", pwd });
-                service.release();
-                return serviceResult.blnSucced;
+                try
+                {
+                    com.obvolor.eportca.Result serviceResult = service.AchieveCALink(new string[] { "VERIFYPASSWD", pwd });
+                    return serviceResult.blnSucced;
+                }
+                finally
+                {
+                    service.release();
+                }
             }
             catch (Exception exception)
             {
@@ -226,7 +238,7 @@ namespace com.obvolor.qpauth.view
             return Convert.ToString(value).Replace("'", "''");
         }
 
-        private void DoSaveToDb()
+        private bool DoSaveToDb()
         {
             if (this.txtCurOper.Text != "")
             {
@@ -286,9 +298,12 @@ namespace com.obvolor.qpauth.view
                     this.m_dtOperIcInfo = operSet.Tables[0];
                     this.m_dtAddOperIcInfo = this.m_dtOperIcInfo.Clone();
                     this.m_dtAddOperIcInfo.Rows.Clear();
+                    return true;
                 }
                 catch
                 {
+                    //未保存的行不留待下次保存
+                    this.m_dtAddOperIcInfo.Rows.Clear();
                     MessageBox.Show("更新失败!", "结果", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 }
             }
@@ -296,6 +311,7 @@ namespace com.obvolor.qpauth.view
             {
                 MessageBox.Show("请选择操作员卡号！");
             }
+            return false;
         }
 
         protected override void Dispose(bool disposing)
@@ -936,8 +952,9 @@ namespace com.obvolor.qpauth.view
                 this.LoadTreeData();
                 this.LoadListViewData();
             }
-            catch
+            catch (Exception exception)
             {
+                MessageBox.Show(exception.Message);
             }
             if (this.CheckPwd(GlbVarible.CardPwd))
             {
@@ -1078,8 +1095,12 @@ namespace com.obvolor.qpauth.view
                         cardNode.Nodes.Clear();
                     }
                 }
-                this.DoSaveToDb();
+                bool saved = this.DoSaveToDb();
                 Cursor.Current = Cursors.Default;
+                if (!saved)
+                {
+                    return;
+                }
             }
             else
             {

@@ -517,16 +517,28 @@ namespace com.obvolor.qpauth.view
 					com.obvolor.eportca.EPortCA ePortCAproxy;
 					ePortCAproxy = new com.obvolor.eportca.EPortCA();
 					ePortCAproxy.Init();
-					result = ePortCAproxy.AchieveCALink(new string[] {"VERIFYPASSWD",pwd});
-					ePortCAproxy.release();
+					try
+					{
+						result = ePortCAproxy.AchieveCALink(new string[] {"VERIFYPASSWD",pwd});
+					}
+					finally
+					{
+						ePortCAproxy.release();
+					}
 				}
 				else
 				{
 					com.obvolor.eportca.interfacedefination.IEPortCA CAService;
 					CAService = GlbVarible.CAService;
 					CAService.Init();
-					result = CAService.AchieveCALink(new string[] {"VERIFYPASSWD",pwd});
-					CAService.release();
+					try
+					{
+						result = CAService.AchieveCALink(new string[] {"VERIFYPASSWD",pwd});
+					}
+					finally
+					{
+						CAService.release();
+					}
 				}
 				
 				return result.blnSucced;
