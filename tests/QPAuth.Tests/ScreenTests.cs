@@ -107,6 +107,12 @@ namespace QPAuth.Tests
                 Assert.Equal(2, rows.Rows.Count);
                 Assert.Equal(new object[] { "8930000011111", "COP-A01", "B12345678901" }, rows.Rows[0].ItemArray);
                 Assert.Equal(new object[] { "8930000022222", "COP-A01", "B12345678901" }, rows.Rows[1].ItemArray);
+
+                ChooseManual(form, 0);
+                Ui.Find<Button>(form, "btnChooseAll").PerformClick();
+                ui.RefuseInserts("OperIcInfo", true);
+                ui.Answering(() => ChooseManual(form, 1), DialogResult.Yes);
+                Assert.Contains("disk is full", ui.Messages[ui.Messages.Count - 1]);
             }
         }
 
@@ -139,6 +145,12 @@ namespace QPAuth.Tests
                 Assert.Equal(2, rows.Rows.Count);
                 Assert.Equal(new object[] { "8930000011111", "COP-A01", "B12345678901" }, rows.Rows[0].ItemArray);
                 Assert.Equal(new object[] { "8930000022222", "COP-A01", "B12345678901" }, rows.Rows[1].ItemArray);
+
+                ChooseManual(form, 0);
+                Ui.Find<Button>(form, "btnChooseAll").PerformClick();
+                ui.RefuseInserts("OperDelIcInfo", true);
+                ui.Answering(() => ChooseManual(form, 1), DialogResult.Yes);
+                Assert.Contains("disk is full", ui.Messages[ui.Messages.Count - 1]);
             }
         }
 

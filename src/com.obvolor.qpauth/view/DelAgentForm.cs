@@ -492,8 +492,7 @@ namespace com.obvolor.qpauth.view
                 if (result == DialogResult.Yes)
                 {
                     this.iHasChanged = 0;
-                    this.DoSaveToDb();
-                    this.Send();
+                    this.btnSendResult_Click(sender, e);
                 }
                 if (result == DialogResult.No)
                 {

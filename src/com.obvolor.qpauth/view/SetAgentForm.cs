@@ -649,8 +649,7 @@ namespace com.obvolor.qpauth.view
 					case DialogResult.Yes:
 					{
 						iHasChanged = 0;
-						DoSaveToDb();
-						Send();
+						btnSendResult_Click(sender, e);
 						break;
 					}
 
