@@ -170,7 +170,7 @@ namespace com.obvolor.qpauth.view
         }
         private void LoadListViewData() 
         {
-            if (this.updateDao == null || this.m_dtCorpIcInfo == null)
+            if (this.m_dtCorpIcInfo == null)
             {
                 return;
             }
